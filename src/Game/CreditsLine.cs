@@ -1,0 +1,11 @@
+class CreditsLine
+{
+  private unsafe sbyte*     c_lpcLine;
+  private int               c_iWidth;
+  private int               c_iNumber;
+
+  public unsafe sbyte*  line           { get { return c_lpcLine; } }
+  public int            width          { get { return c_iWidth; } }
+
+  public int            type           { get { return c_iNumber; } }
+}

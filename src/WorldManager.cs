@@ -1,0 +1,793 @@
+using System;
+using System.Collections;
+using System.Runtime.InteropServices;
+
+partial class WorldTopMenu {
+
+	float c_fSemiTransparent;
+	unsafe FullScreenImage* c_pFullScreenImage;
+	unsafe MouseManager* c_pMouseManager;
+	bf c_pTextures;
+	unsafe D3Dmat* c_pD3Dmat;
+	bool c_bQuit;
+	bool c_bRestore;
+
+	public int Render(int iX, [MarshalAs (UnmanagedType.U1)] bool bEndGameMode) {
+		c_fSemiTransparent =  ((c_fSemiTransparent+0.05f < 0.75f) ? (c_fSemiTransparent+0.05f) : 0.75f );
+		return  RenderFin(iX, bEndGameMode);
+	}
+
+	public void Render([MarshalAs (UnmanagedType.U1)] bool bEndGameMode) {
+		c_fSemiTransparent =  ((c_fSemiTransparent-0.05f > 0) ? (c_fSemiTransparent-0.05f) : 0 );
+		RenderFin(0, bEndGameMode);
+	}
+}
+
+
+
+
+class Sound {
+
+	private unsafe SoundUnmanaged* pUn;
+	private bool bLoaded;
+}
+
+
+
+class RepetiveSound {
+	int c_iNumber;
+	Sound c_pSound;
+
+	unsafe ushort* c_lpcFile;
+
+	bool c_bActive;
+	bool c_bLoaded;
+	int c_iMin;
+	int c_iMax;
+	uint c_dwRestartTime;
+
+	public unsafe RepetiveSound(int iNumber, ushort *lpcFile) {
+		c_iNumber  = iNumber;
+		c_lpcFile  = lpcFile;
+		c_pSound   = null;
+		c_bLoaded  = false;
+	}
+
+	public int Number {
+		get { return  c_iNumber; }
+	}
+
+	public bool Active {
+		[return: MarshalAs(UnmanagedType.U1)]
+		get { return  c_bActive; }
+
+		[param: MarshalAs(UnmanagedType.U1)]
+		set {
+			c_bActive = value;
+			if(value) {
+				if(c_iMax-c_iMin == 0)
+					c_dwRestartTime = Module.timeGetTime()+(uint)(Module.rand()%c_iMax);
+				else
+					c_dwRestartTime = Module.timeGetTime()+(uint)(Module.rand()%(Module.rand()%(c_iMax-c_iMin)+c_iMin));
+			}
+		}
+	}
+
+	public uint RestartTime {
+		get { return  c_dwRestartTime; }
+	}
+
+	public int Min {
+		set { c_iMin = value; }
+	}
+
+	public int Max {
+		set {
+			c_dwRestartTime  = (c_dwRestartTime < Module.timeGetTime() + (uint)value) ? c_dwRestartTime : Module.timeGetTime() + (uint)value;
+			c_iMax = value;
+		}
+	}
+	public void Unload() {
+		if(c_bLoaded) c_pSound.Delete();
+		c_bLoaded = false;
+	}
+
+	public unsafe void Play()	{
+		c_dwRestartTime = Module.timeGetTime()+(uint)((c_iMax-c_iMin == 0) ? 0 : Module.rand()%(c_iMax-c_iMin))+(uint)c_iMin;
+		if(c_bLoaded)
+			c_pSound.Restart();
+		else {
+			c_pSound = new  Sound(c_lpcFile);
+			c_bLoaded = true;
+		}
+	}
+
+	public void Stop() {
+		if(c_bLoaded)	c_pSound.Stop();
+	}
+	
+}
+
+
+
+class GameSoundManager {
+	
+	private ArrayList pSounds;
+	private ArrayList pRepetiveSounds;
+
+	public GameSoundManager() {
+		pSounds          = new  ArrayList();
+		pRepetiveSounds  = new  ArrayList();
+	}
+
+	public unsafe void AddSound(ushort *lpcFile) {
+		pSounds.Add(new  Sound(lpcFile));
+	}
+
+	public void AddRepetiveSound(RepetiveSound pRepetiveSound) {
+		pRepetiveSounds.Add(pRepetiveSound);
+	}
+
+	public void Run() {
+		int i;
+		RepetiveSound pCurrentRepetiveSound = null;
+		int j;
+		Sound pCurrentSound = null;
+
+		// Normale Sounds:
+		for(i = 0; i < pSounds.Count; i++) {
+			pCurrentSound = (Sound)pSounds[i];
+			if(pCurrentSound.Done) {
+				pCurrentSound.Delete();
+				pSounds.RemoveAt(i);
+				i--;
+			}
+		}
+
+		// Wiederholende Sounds:
+		for(j = 0; j < pRepetiveSounds.Count; j++) {
+			pCurrentRepetiveSound = (RepetiveSound)pRepetiveSounds[j];
+			if(pCurrentRepetiveSound.Active) {
+				if(Module.timeGetTime()>pCurrentRepetiveSound.RestartTime) {
+					pCurrentRepetiveSound.Play();
+				}
+			} else {
+				pCurrentRepetiveSound.Unload();
+			}
+		}
+	}
+
+	public void Clear() {
+		Sound pCurrentSound = null;
+		int i;
+		while(pSounds.Count>0) {
+			pCurrentSound = (Sound)pSounds[0];
+			pCurrentSound.Delete();
+			pSounds.RemoveAt(0);
+		}
+
+		for(i = 0; i < pRepetiveSounds.Count; i++)
+			((RepetiveSound)pRepetiveSounds[i]).Active = false;
+	}
+}
+
+
+
+
+class MusicManager_Song {
+	private int c_iNumber;
+	private unsafe ushort* c_lpPath;
+
+	public unsafe MusicManager_Song(int iNumber, ushort *lpPath) {
+		c_iNumber  = iNumber;
+		c_lpPath   = lpPath;
+	}
+
+	public int Number {
+		get { return  c_iNumber; }
+	}
+
+	public unsafe ushort* Path	{
+		get { return  c_lpPath; }
+	}
+}
+
+class MusicManager {
+
+	private ArrayList c_pFiles;
+	private Sound c_pSound;
+	private int c_iCurrent;
+
+	private MusicManager_Song GetSong(int iNumber) {
+		int i;
+		MusicManager_Song pCS = null;
+		for(i = 0, pCS = null; i < c_pFiles.Count; i++) {
+			pCS = (MusicManager_Song)c_pFiles[i];
+			if(pCS.Number == iNumber)  return  pCS;
+		}
+		return  null;
+	}
+
+	public MusicManager() {
+		c_pSound    =  new  Sound();
+		c_pFiles    =  new  ArrayList();
+		c_iCurrent  =  -999;
+	}
+
+	public unsafe void AddSong(int iNumber, ushort* lpFile) {
+		c_pFiles.Add(new  MusicManager_Song(iNumber, lpFile));
+	}
+
+	public unsafe void PlaySong(int iNumber, [MarshalAs(UnmanagedType.U1)] bool bRestart) {
+		if(iNumber == -999) Stop();
+		else if(iNumber == c_iCurrent) {
+			if(bRestart) c_pSound.Restart();
+		} else {
+			c_pSound.PlayFile(GetSong(iNumber).Path);
+			c_iCurrent = iNumber;
+		}
+	}
+
+	public void Pause()	{	c_pSound.Stop();	}
+	public void Play()	{
+		if(c_iCurrent!=-999)
+			c_pSound.Run();
+	}
+	public void Stop()	{
+		c_pSound.Stop();
+		c_iCurrent = -999;
+	}
+	public void Run()	{
+		if(c_iCurrent != -999 && c_pSound.Done) c_pSound.Restart();
+	}
+}
+
+
+
+
+class WorldSubtitleLine {
+	uint c_dwTime;
+	unsafe sbyte* c_lpLine;
+
+	public unsafe WorldSubtitleLine(uint dwTime, sbyte *lpcLine) {
+		c_dwTime = dwTime;
+		c_lpLine = lpcLine;
+	}
+
+	public uint Time {
+		get { return  c_dwTime; }
+	}
+
+	public unsafe sbyte* Line {
+		get { return  c_lpLine; }
+	}
+}
+
+class SubtitleItem {
+
+	private ArrayList c_pItems;
+
+	public SubtitleItem() {
+		c_pItems = new  ArrayList();
+	}
+
+	public unsafe void Add(uint dwTime, sbyte *lpcLine) {
+		c_pItems.Add(new  WorldSubtitleLine(dwTime, lpcLine));
+	}
+
+	public unsafe sbyte* Get(uint dwTime) {
+		// Returns the line that is the right choice for this time.
+
+		int i;
+		WorldSubtitleLine pS = null;
+		for(i = 0; i < c_pItems.Count; i++) {
+			pS = c_pItems[i] as WorldSubtitleLine;
+			if(pS.Time >= dwTime) return  (c_pItems[i-1] as WorldSubtitleLine).Line;
+		}
+		return  pS.Line;
+	}
+}
+
+
+
+
+partial class WorldManager {
+
+	private unsafe FullScreenImage* c_iFullScreenImage;
+	private unsafe MouseManager* c_pMouseManager;
+	private MusicManager c_pMusicManager;
+	private unsafe Texture* c_pBlackTexture;
+	private WorldScreen c_pScreen;
+	private WorldScreen c_pLastScreen;
+	private unsafe VideoPlayer* c_pVideoPlayer;
+	private float c_fLastRotation;
+	private bool c_bScreenIsInventory;
+	private int c_iScreenPosition;
+	private int c_iTransStandard;
+	private int c_iCursor;
+	private int c_iCursorItem;
+	private int c_iWidthPano;
+	private int c_iHeightPano;
+	private int c_iWidthNormal;
+	private int c_iHeightNormal;
+	private int c_iMenu;
+	private int c_iInventoryItem;
+	private bool c_bHideCursor;
+	private bool c_bHideInventory;
+	private bool c_bEndGameMode;
+	private float c_fRotation;
+	private float c_fRotationSpeed;
+
+	private unsafe DisplayScreen* c_pDisplayScreen;
+
+	private ArrayList c_pCursors;
+	private ArrayList c_pScreens;
+	private ArrayList c_pGlobalVars;
+	private ArrayList c_pGlobalVarArrays;
+
+	private ArrayList c_pRepetiveSounds;
+	private WorldInventory c_pInventory;
+	private WorldTopMenu c_pTopMenu;
+
+	private GameSoundManager c_pGameSoundManager;
+
+	private uint c_dLastTime;
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	private bool TestConditionList(WorldOverlay pWO) {
+		int i;
+		int[] r = null;
+		if(pWO.ConditionNumber == 0)
+			return  true;
+
+		r = new  int[pWO.ConditionNumber];
+		r.Initialize();
+
+		// Jede Bedingung holen
+		for(i = 0; i < pWO.ConditionNumber; i++)
+			r[i] =  pWO.getCondition(i);
+
+		return  TestConditionList(r, (uint)pWO.ConditionNumber);
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	private bool TestConditionList(WorldHotspot pAL) {
+		int i;
+		int[] a = null;
+		if(pAL.ConditionNumber == 0)
+			return  true;
+
+		a = new  int[pAL.ConditionNumber];
+		a.Initialize();
+
+		// Jede Bedingung holen
+		for(i = 0; i < pAL.ConditionNumber; i++)
+			a[i] =  pAL.getCondition(i);
+
+		return  TestConditionList(a, (uint)pAL.ConditionNumber);
+	}
+
+	[return: MarshalAs(UnmanagedType.U1)]
+	private bool TestConditionList(WorldActionlist pAL) {
+		int i;
+		int[] a = null;
+		if(pAL.ConditionNumber == 0)
+			return  true;
+
+		a = new  int[pAL.ConditionNumber];
+		a.Initialize();
+
+		// Jede Bedingung holen
+		for(i = 0; i < pAL.ConditionNumber; i++)
+			a[i] =  pAL.getCondition(i);
+
+		return  TestConditionList(a, (uint)pAL.ConditionNumber);
+	}
+
+	private unsafe void AddSound(long llFile) {
+		ushort* lpcFile = (ushort*)llFile;
+		AddSound(lpcFile);
+	}
+
+	private unsafe void AddSound(ushort *lpcFile) {
+		c_pGameSoundManager.AddSound(lpcFile);
+	}
+
+	private unsafe void JumpToInventoryScreen(int iNumber) {
+		DeactivateAllRepetiveSounds();
+		c_pLastScreen				=  c_pScreen;
+		c_fLastRotation				=  Module.bok(c_pDisplayScreen);
+		c_iCursor					=  4;
+		c_iInventoryItem			=  iNumber;
+		Render();
+		
+		c_bScreenIsInventory		=  true;
+		AddSound(c_pInventory.GetItem(iNumber).Sound);
+		JumpToScreen(c_pInventory.GetItem(iNumber).Screen);
+	}
+	
+
+	public unsafe WorldManager(int iPanoQualX, int iPanoQualY, int iTransSpeed, sbyte *lpsBlackImage, int iOffset, MouseManager* _pMouseManager, MusicManager pMusicManager, VideoPlayer* pVideoPlayer, float c_fRotationSpeed, int iTransStandard, sbyte* lpcSave, sbyte* lpcRestore, sbyte* lpcQuit, sbyte* lpcSure, int iOffset2) {
+		Init(iPanoQualX, iPanoQualY, iTransSpeed, lpsBlackImage, iOffset, _pMouseManager, pMusicManager, pVideoPlayer, c_fRotationSpeed, iTransStandard, lpcSave, lpcRestore, lpcQuit, lpcSure, iOffset2);
+	}
+
+	public unsafe WorldManager(int iPanoQualX, int iPanoQualY, int iTransSpeed, sbyte *lpsBlackImage, MouseManager* _pMouseManager, MusicManager pMusicManager, VideoPlayer* pVideoPlayer, float c_fRotationSpeed, int iTransStandard, sbyte* lpcSave, sbyte* lpcRestore, sbyte* lpcQuit, sbyte* lpcSure, int iOffset2) {
+		Init(iPanoQualX, iPanoQualY, iTransSpeed, lpsBlackImage, 0, _pMouseManager, pMusicManager, pVideoPlayer, c_fRotationSpeed, iTransStandard, lpcSave, lpcRestore, lpcQuit, lpcSure, iOffset2);
+	}
+
+	public void SetTextureSizes(int iWidthPano, int iHeightPano, int iWidthNormal, int iHeightNormal) {
+		c_iWidthPano   = iWidthPano;
+		c_iHeightPano  = iHeightPano;
+
+		c_iWidthNormal = iWidthNormal;
+		c_iHeightNormal = iHeightNormal;
+	}
+
+	public unsafe WorldScreen AddWorldScreen(int iNumber, int iType, sbyte *lpsBaseImage, int iOffset) {
+		WorldScreen pNew = null;
+
+		pNew  = new  WorldScreen(iNumber, iType, iOffset, lpsBaseImage);
+		c_pScreens.Add(pNew);
+
+		return pNew;
+	}
+
+	public  unsafe WorldScreen AddWorldScreen(int iNumber, int iType, sbyte *lpsBaseImage) {	return  AddWorldScreen(iNumber, iType, lpsBaseImage, 0);	}
+
+	public WorldScreen getWorldScreen(int iNumber) {
+		int i;
+		WorldScreen pS = null;
+		for(i = 0, pS = null; i < c_pScreens.Count; i++) {
+			pS = (WorldScreen)c_pScreens[i];
+			if(pS.Number == iNumber) break;
+		}
+		return  pS;
+	}
+
+	public unsafe void AddRepetiveSound(int iNumber, ushort *lpsFile) {
+		RepetiveSound pS = null;
+		pS = new  RepetiveSound(iNumber, lpsFile);
+
+		c_pRepetiveSounds.Add(pS);
+		c_pGameSoundManager.AddRepetiveSound(pS);
+	}
+	
+	public void ActivateRepetiveSound(int iNumber, int iMin, int iMax) {
+		RepetiveSound pS = null;
+
+		int i;
+		for(i = 0; i < c_pRepetiveSounds.Count; i++) {
+			pS = c_pRepetiveSounds[i] as RepetiveSound;
+
+			if(pS.Number == iNumber) {
+				pS.Min = iMin;
+				pS.Max = iMax;
+				
+				if(!pS.Active) {
+					pS.Active = true;
+				}
+			}
+		}
+	}
+
+	public void DeactivateRepetiveSound(int iNumber) {
+		int i;
+		RepetiveSound pS = null;
+
+		for(i = 0; i < c_pRepetiveSounds.Count; i++) {
+			pS = c_pRepetiveSounds[i] as RepetiveSound;
+			if(pS.Number == iNumber)
+				pS.Active = false;
+		}
+	}
+
+	public void DeactivateAllRepetiveSounds() {
+		int i;
+		RepetiveSound pS = null;
+
+		for(i = 0; i < c_pRepetiveSounds.Count; i++) {
+			pS = c_pRepetiveSounds[i] as RepetiveSound;
+			pS.Active = false;
+		}
+	}
+
+
+	public void AddGlobalVar(int iNumber, byte btValue) {
+		c_pGlobalVars.Add(new  WorldGlobalVar(iNumber, btValue));
+	}
+
+	public WorldGlobalVarArray AddGlobalVarArray(int iNumber, int iStart, int iW, int iH, int iNumberMax) {
+		WorldGlobalVarArray pN = null;
+		 
+		pN = new  WorldGlobalVarArray(c_pGlobalVars, iNumber, iStart, iW, iH, iNumberMax);
+		c_pGlobalVarArrays.Add(pN);
+
+		return  pN;
+	}
+
+
+	public void ResetGlobalVarArray(int iNumber, sbyte chValue) {
+	}
+
+	public WorldGlobalVarArray getGlobalVarArray(int iNumber) {
+		int i;
+		WorldGlobalVarArray pR = null;
+
+		for(i = 0, pR = null; i < c_pGlobalVarArrays.Count; i++) {
+			pR = (WorldGlobalVarArray)c_pGlobalVarArrays[i];
+			if(pR.Number == iNumber) return  pR;
+		}
+		return  null;
+	}
+
+	public WorldGlobalVar getGlobalVar(int iNumber) {
+		int i;
+		WorldGlobalVar pS = null;
+
+		for(i = 0, pS = null; i < c_pGlobalVars.Count; i++) {
+			pS = (WorldGlobalVar)c_pGlobalVars[i];
+			if(pS.Number == iNumber) break;
+		}
+		return  pS;
+	}
+
+	public sbyte getGlobalVarValue(int iNumber) {
+		int i;
+		WorldGlobalVar pS = null;
+
+		for(i = 0, pS = null; i < c_pGlobalVars.Count; i++) {
+			pS = (WorldGlobalVar)c_pGlobalVars[i];
+			if(pS.Number == iNumber) break;
+		}
+		return  (sbyte)pS.Value;
+	}
+
+	public void setGlobalVarValue(int iNumber, sbyte chValue) {
+		int i;
+		WorldGlobalVar pS = null;
+
+		for(i = 0, pS = null; i < c_pGlobalVars.Count; i++) {
+			pS = (WorldGlobalVar)c_pGlobalVars[i];
+			if(pS.Number == iNumber) {
+				pS.Value = (byte)chValue;
+				break;
+			}
+		}
+	}
+
+
+	public unsafe void AddItem(int iNumber, sbyte *lpcBaseTexture, sbyte *lpcCursorImg1, sbyte *lpcCursorImg1_alpha, sbyte *lpcCursorImg2, sbyte *lpcCursorImg2_alpha, ushort *plcSound, int iWidth, int iHeight, int iHotspotX, int iHotspotY, int iOffset, int iShowScreen) {
+		c_pInventory.AddItem(iNumber, lpcBaseTexture, lpcCursorImg1, lpcCursorImg1_alpha, lpcCursorImg2, lpcCursorImg2_alpha, plcSound, iWidth, iHeight, iHotspotX, iHotspotY, iOffset, iShowScreen);
+	}
+
+	public void ActivateItem(int iNumber) {
+		c_pInventory.ActivateItem(iNumber);
+	}
+
+	public unsafe void AddCursor(sbyte *lpsFileName, sbyte *lpsAlpha, int iW, int iH, int iXhs, int iYhs, int iOffset) {
+		Cursor pNew = null;
+		pNew = new  Cursor(Module.aiv);
+		pNew.OpenImageFile(lpsFileName, lpsAlpha, iW, iH, iXhs, iYhs, iOffset);
+		c_pCursors.Add(pNew);
+	}
+
+	public unsafe void AddCursor(sbyte *lpsFileName, sbyte *lpsAlpha, int iW, int iH, int iXhs, int iYhs) {						AddCursor(lpsFileName, lpsAlpha, iW, iH, iXhs, iYhs, 0);	}
+	public unsafe void AddCursor(sbyte *lpsFileName, sbyte *lpsAlpha, int iXhs, int iYhs, int iOffset) {						AddCursor(lpsFileName, lpsAlpha, 0, 0, iXhs, iYhs, iOffset);	}
+	public unsafe void AddCursor(sbyte *lpsFileName, sbyte *lpsAlpha, int iXhs, int iYhs) {									AddCursor(lpsFileName, lpsAlpha, 0, 0, iXhs, iYhs, 0);	}
+	public void AddCursor(Cursor pCursor) {	c_pCursors.Add(pCursor);	}
+
+	public unsafe int Run() {
+		int mx;
+
+		int i;
+		WorldHotspot pSL = null;
+		ArrayList pALR = null;
+		int j;
+		bool bMF;
+		WorldActionlist pSA	= null;
+
+		pALR	= null;							// Die bei der Auswertung, ob ein Klick stattgefunden hat, zu excutierenden Actionlists
+
+		int my;
+		int dx, iHereItemClicked;
+
+		float fTime = (float)(Module.timeGetTime() - c_dLastTime);
+		
+		c_dLastTime		= Module.timeGetTime();
+		c_iCursor		= 0;
+		mx		        = 0;
+		my		        = 0;
+		bMF             = false;
+		c_fRotation     = Module.bok(c_pDisplayScreen);
+		
+		if(Module.bmu(c_pMouseManager)>100 && Module.bmu(c_pMouseManager)<500) {
+			bMF = true;
+			if(c_pScreen.Type == 1) {
+				if(Module.bmt(c_pMouseManager)<100) {
+					bMF		= false;
+					c_iCursor = 2;
+					Module.bog(c_pDisplayScreen, (100-Module.bmt(c_pMouseManager))/c_fRotationSpeed*fTime);
+				} else if(Module.bmt(c_pMouseManager)>700) {
+					bMF		= false;
+					c_iCursor = 3;
+					Module.bog(c_pDisplayScreen, (Module.bmt(c_pMouseManager)-700)/-c_fRotationSpeed*fTime);
+				}
+				mx	= (int)(Module.bmt(c_pMouseManager)-400+Module.bok(c_pDisplayScreen)/3.1415927f/2*-2048);
+				while(mx<0)    mx+= 2048;
+				while(mx>2048) mx-= 2048;
+				my	= (Module.bmu(c_pMouseManager)-100)*512/400;
+			} else {
+				mx	= Module.bmt(c_pMouseManager)*1024/800;
+				my	= (Module.bmu(c_pMouseManager)-100)*512/400;
+			}
+		}
+
+		if(Module.bmu(c_pMouseManager)>512 && Module.bmu(c_pMouseManager)<575 && !c_bScreenIsInventory && !c_bHideInventory) {
+			if(Module.brj(c_pMouseManager)) {
+				iHereItemClicked = c_iCursorItem;
+				c_iCursorItem	 = c_pInventory.Click(Module.bmt(c_pMouseManager));
+				if(iHereItemClicked != 0) {
+					c_pInventory.Click(Module.bmt(c_pMouseManager), iHereItemClicked);
+				}
+			}
+			if(Module.brk(c_pMouseManager)) {
+				if(c_iCursorItem != 0) {
+					c_pInventory.Click(800, c_iCursorItem);
+					c_iCursorItem = 0;
+				} else {
+					dx = c_pInventory.RClick(Module.bmt(c_pMouseManager));
+					if(dx != 0) {
+						JumpToInventoryScreen(dx);
+					}
+				}
+			}
+		}
+		if(Module.brk(c_pMouseManager)) {
+			if(c_iCursorItem != 0) {
+	  			c_pInventory.Click(800, c_iCursorItem);
+				c_iCursorItem = 0;
+			}
+			if(c_bScreenIsInventory) {
+				Module.boj(c_pDisplayScreen, c_fLastRotation);
+				c_iCursor = 4;
+				Render();
+				c_bScreenIsInventory = false;
+				AddSound(c_pInventory.GetItem(c_iInventoryItem).Sound);
+				JumpToScreen(c_pLastScreen.Number);
+			}
+		}
+
+
+
+		if(bMF) {
+			// Der Mauswert liegt in der Leinwand, also nach Hotspots suchen.
+			
+			pSL = null;
+			pSA = null;
+			pALR = new  ArrayList();
+
+			for(i = 0; i < c_pScreen.HotspotCount; i++) {
+				pSL = c_pScreen.GetHotspot(i);
+				if(pSL.Check(mx, my) && TestConditionList(pSL)) {
+					if(c_iCursorItem == 0 || !pSL.SimpleMove) {
+						// Es ist einer
+						// Cursorbild holen
+						c_iCursor = pSL.Cursor;
+					}
+					
+					if(Module.brj(c_pMouseManager)) {
+						// Alle Actionlists heraussuchen, die ausgeführt werden sollen
+						if(c_iCursorItem == 0)		pSL.getActionlist(true, 0, pALR);
+						else						pSL.getActionlist(false, c_iCursorItem, pALR);
+					}
+				}
+			}
+
+			for(j = 0; j < pALR.Count; j++) {
+				pSA = (WorldActionlist)pALR[j];
+				if(TestConditionList(pSA)) {
+					ExcuteActionList(pSA);
+					c_dLastTime = Module.timeGetTime();
+				}
+			}
+		}
+
+		return  Render();
+	}
+
+	public unsafe void JumpToScreen(int iNumber, int iTransSpeed) {
+		int i;
+		
+		WorldScreen pS     = null;
+		System.Exception pE  = null, pE2 = null;
+
+		c_bEndGameMode  = false;
+		DeactivateAllRepetiveSounds();
+
+		try {
+			pS  = getWorldScreen(iNumber);
+		}
+		catch(System.Exception pEx) {
+			pE2   = pEx;
+			FailSafe.Info = "Error during JumpToScreen, loading screen.";
+			throw  pE2;
+		}
+
+		c_pScreen		= pS;
+
+		BuildScreenImage();
+		
+		Module.boc(c_pDisplayScreen, c_pScreen.Type);	// SCREEN AN BILDSCHIRM ÜBERGEBEN
+
+		try {
+			Module.bod(c_pDisplayScreen, iTransSpeed);	// TRANSITION STARTEN
+		}
+		catch(System.Exception pEx) {
+			pE = pEx;
+			FailSafe.Info = "Error during JumpToScreen, switch.";
+			throw  pE;
+		}
+
+		c_iScreenPosition = iNumber;
+
+		for(i = 0; i < c_pScreen.PreActionsCount; i++) {
+			if(TestConditionList(c_pScreen.GetPreActionList(i))) {
+				ExcuteActionList(c_pScreen.GetPreActionList(i));
+			}
+		}
+
+	}
+
+	public void JumpToScreen(int iNumber) {	JumpToScreen(iNumber, c_iTransStandard);	}
+
+	public unsafe void TransportToScreen(int iNumber) {
+		WorldScreen pS = null;
+		c_bEndGameMode = false;
+		DeactivateAllRepetiveSounds();
+		pS = getWorldScreen(iNumber);
+		c_pScreen = pS;
+		
+		BuildScreenImage();
+
+		Module.boc(c_pDisplayScreen, c_pScreen.Type);
+		Module.bod(c_pDisplayScreen, 0);
+
+		c_iScreenPosition = iNumber;
+	}
+
+	public GameSoundManager SoundManager {
+		set { c_pGameSoundManager  = value; }
+	}
+
+	public ArrayList GlobalVars	{
+		get { return  c_pGlobalVars; }
+	}
+
+	public unsafe float Rotation {
+		get { return  c_fRotation; }
+
+		set { Module.boh(c_pDisplayScreen, value); }
+	}
+	
+	public unsafe float BackRotation {
+		set { Module.boj(c_pDisplayScreen,value); }
+	}
+
+	public int ScreenPosition {
+		get { return  c_iScreenPosition; }
+		set { c_iScreenPosition = value; }
+	}
+
+	public WorldInventory Inventory	{
+		get { return  c_pInventory; }
+	}
+
+	public unsafe void CustomFunction(int iNumber) {
+		switch(iNumber) {
+			case 1:
+				int iTemp = (int)(Module.sqrt(Module.pow(Module.bmt(c_pMouseManager) - 424, 2) + Module.pow(Module.bmu(c_pMouseManager) - 366, 2))*3 + 50);
+				ActivateRepetiveSound(4, iTemp-10, iTemp);
+				break;
+		}
+	}
+}
