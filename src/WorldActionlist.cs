@@ -40,6 +40,11 @@ namespace Divided
             c_pConditions.Add(iValue);
         }
 
+        public int getCondition(int iNumber)
+        {
+            return (int) c_pConditions[iNumber];
+        }
+
         public bool Type
         {
             [return: MarshalAs(UnmanagedType.U1)] get

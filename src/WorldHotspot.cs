@@ -54,6 +54,11 @@ namespace Divided
             c_pConditions.Add(iValue);
         }
 
+        public int getCondition(int iNumber)
+        {
+            return (int) c_pConditions[iNumber];
+        }
+
         public void addVarDependantLocation(int iVar, int iValue, int iLocation1, int iLocation2)
         {
             WorldActionlist pActionlist = null;

@@ -13,6 +13,33 @@ namespace Divided
         private ArrayList              c_pAllItems;
         private D3Dmat*                c_pD3Dmat;
 
+        public WorldInventory()
+        {
+            c_pActiveItems = new ArrayList();
+            c_pAllItems = new ArrayList();
+            c_pFullScreenImage = Module.New<FullScreenImage>();
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        private bool RenderFin(int iX)
+        {
+            int iCoor = 0;
+            int iCoorBasic = (c_pActiveItems.Count * -50);
+            bool bOver = false;
+
+            for (int i = 0; i < c_pActiveItems.Count; ++i)
+            {
+                iCoor = iCoorBasic + (i * 100) + 412;
+                Module.DrawImage(c_pFullScreenImage, getActiveItemBN(i).BaseTexture, iCoor, 512, c_fSemiTransparent);
+                if (iX > iCoor && iX < iCoor + 75)
+                {
+                    bOver = true;
+                }
+            }
+
+            return bOver;
+        }
+
         private WorldItem getActiveItemBN(int iNumber)
         {
             object o = null;

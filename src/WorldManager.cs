@@ -2,6 +2,13 @@ using System;
 using System.Collections;
 using System.Runtime.InteropServices;
 
+unsafe struct bf {
+	public Texture* c_pSave;
+	public Texture* c_pRestore;
+	public Texture* c_pQuit;
+	public Texture* c_pSure;
+}
+
 partial class WorldTopMenu {
 
 	float c_fSemiTransparent;
@@ -11,6 +18,40 @@ partial class WorldTopMenu {
 	unsafe D3Dmat* c_pD3Dmat;
 	bool c_bQuit;
 	bool c_bRestore;
+
+	public unsafe WorldTopMenu(MouseManager* pMouseManager, sbyte* lpcSave, sbyte* lpcRestore, sbyte* lpcQuit, sbyte* lpcSure, int iOffset) {
+		c_pMouseManager			= pMouseManager;
+		c_pTextures.c_pSave		= Module.LoadTexture(Module.aiv, lpcSave, null, iOffset);
+		c_pTextures.c_pRestore	= Module.LoadTexture(Module.aiv, lpcRestore, null, iOffset);
+		c_pTextures.c_pQuit		= Module.LoadTexture(Module.aiv, lpcQuit, null, iOffset);
+		c_pTextures.c_pSure		= Module.LoadTexture(Module.aiv, lpcSure, null, iOffset);
+		c_pFullScreenImage		= Module.New<FullScreenImage>();
+	}
+
+	// Save 150-300, restore 325-475, quit 500-650: restore and quit ask "sure" first.
+	private unsafe int RenderFin(int iX, [MarshalAs (UnmanagedType.U1)] bool bEndGameMode) {
+		int iR = 0;
+
+		if(Module.bmu(c_pMouseManager)<100 && Module.brj(c_pMouseManager)) {
+			if(!bEndGameMode && iX>=150 && iX<300)
+				iR = 1;
+			else if(iX>=325 && iX<475) {
+				if(c_bRestore) iR = 2;
+				c_bRestore = !c_bRestore;
+			} else if(iX>=500 && iX<650) {
+				if(c_bQuit) iR = 3;
+				c_bQuit = !c_bQuit;
+			}
+		}
+
+		if(c_fSemiTransparent > 0) {
+			if(!bEndGameMode)
+				Module.DrawImage(c_pFullScreenImage, c_pTextures.c_pSave, 150, 25, c_fSemiTransparent);
+			Module.DrawImage(c_pFullScreenImage, c_bRestore ? c_pTextures.c_pSure : c_pTextures.c_pRestore, 325, 25, c_fSemiTransparent);
+			Module.DrawImage(c_pFullScreenImage, c_bQuit ? c_pTextures.c_pSure : c_pTextures.c_pQuit, 500, 25, c_fSemiTransparent);
+		}
+		return  iR;
+	}
 
 	public int Render(int iX, [MarshalAs (UnmanagedType.U1)] bool bEndGameMode) {
 		c_fSemiTransparent =  ((c_fSemiTransparent+0.05f < 0.75f) ? (c_fSemiTransparent+0.05f) : 0.75f );
@@ -30,6 +71,35 @@ class Sound {
 
 	private unsafe SoundUnmanaged* pUn;
 	private bool bLoaded;
+
+	public Sound() {
+		bLoaded = false;
+	}
+
+	public unsafe Sound(ushort* lpcFile) {
+		PlayFile(lpcFile);
+	}
+
+	public unsafe void PlayFile(ushort* lpcFile) {
+		Delete();
+		pUn		= Module.OpenSound(lpcFile);
+		bLoaded	= true;
+		Module.PlaySound(pUn);
+	}
+
+	public unsafe void Delete() {
+		if(bLoaded) Module.DeleteSound(pUn);
+		bLoaded = false;
+	}
+
+	public unsafe void Restart()	{	if(bLoaded) Module.PlaySound(pUn);	}
+	public unsafe void Stop()		{	if(bLoaded) Module.StopSound(pUn);	}
+	public unsafe void Run()		{	if(bLoaded) Module.ResumeSound(pUn);	}
+
+	public unsafe bool Done {
+		[return: MarshalAs(UnmanagedType.U1)]
+		get { return  bLoaded && Module.SoundDone(pUn); }
+	}
 }
 
 
@@ -384,6 +454,22 @@ partial class WorldManager {
 		return  TestConditionList(a, (uint)pAL.ConditionNumber);
 	}
 
+	// Each condition is five numbers: operand type, operand, operator, operand type, operand.
+	// Operand type 1 is the global variable of that number, 0 the number itself.
+	[return: MarshalAs(UnmanagedType.U1)]
+	private bool TestConditionList(int[] a, uint n) {
+		int i;
+		int iLeft, iRight;
+
+		for(i = 0; i+4 < n; i += 5) {
+			iLeft	= (a[i] == 1) ? getGlobalVarValue(a[i+1]) : a[i+1];
+			iRight	= (a[i+3] == 1) ? getGlobalVarValue(a[i+4]) : a[i+4];
+			if(a[i+2] == 1001 && iLeft != iRight)	return  false;		// gleich
+			if(a[i+2] == 1004 && iLeft == iRight)	return  false;		// ungleich
+		}
+		return  true;
+	}
+
 	private unsafe void AddSound(long llFile) {
 		ushort* lpcFile = (ushort*)llFile;
 		AddSound(lpcFile);
@@ -406,6 +492,112 @@ partial class WorldManager {
 		JumpToScreen(c_pInventory.GetItem(iNumber).Screen);
 	}
 	
+
+	private unsafe void Init(int iPanoQualX, int iPanoQualY, int iTransSpeed, sbyte *lpsBlackImage, int iOffset, MouseManager* _pMouseManager, MusicManager pMusicManager, VideoPlayer* pVideoPlayer, float fRotationSpeed, int iTransStandard, sbyte* lpcSave, sbyte* lpcRestore, sbyte* lpcQuit, sbyte* lpcSure, int iOffset2) {
+		c_pCursors			= new  ArrayList();
+		c_pScreens			= new  ArrayList();
+		c_pGlobalVars		= new  ArrayList();
+		c_pGlobalVarArrays	= new  ArrayList();
+		c_pRepetiveSounds	= new  ArrayList();
+
+		c_pMouseManager		= _pMouseManager;
+		c_pMusicManager		= pMusicManager;
+		c_pVideoPlayer		= pVideoPlayer;
+		c_fRotationSpeed	= fRotationSpeed;
+		c_iTransStandard	= iTransStandard;
+
+		c_pBlackTexture		= Module.LoadTexture(Module.aiv, lpsBlackImage, null, iOffset);
+		c_pDisplayScreen	= Module.CreateDisplay(Module.aiv, iPanoQualX, iPanoQualY, iTransSpeed, c_pBlackTexture);
+
+		c_pInventory		= new  WorldInventory();
+		c_pTopMenu			= new  WorldTopMenu(_pMouseManager, lpcSave, lpcRestore, lpcQuit, lpcSure, iOffset2);
+
+		c_dLastTime			= Module.timeGetTime();
+	}
+
+	private unsafe void ExcuteActionList(WorldActionlist pAL) {
+		int i;
+		WorldAction pA = null;
+
+		for(i = 0; i < pAL.ActionNumber; i++) {
+			pA = pAL.getAction(i);
+			switch(pA.Type) {
+				case 0:		// Zu Screen springen
+					JumpToScreen((int)(float)pA.getParamValueObject(0), (pA.ParamCount > 1) ? (int)(float)pA.getParamValueObject(1) : c_iTransStandard);
+					break;
+				case 1:		// Screen neu aufbauen
+					BuildScreenImage();
+					Module.bod(c_pDisplayScreen, (int)(float)pA.getParamValueObject(0));
+					break;
+				case 7:		// Sound abspielen
+					AddSound((long)pA.getParamValueObject(0));
+					break;
+				case 11:	// Variablen-Array klicken
+					getGlobalVarArray((int)(float)pA.getParamValueObject(0)).Click((int)(float)pA.getParamValueObject(1), (int)(float)pA.getParamValueObject(2));
+					break;
+			}
+		}
+	}
+
+	private unsafe void BuildScreenImage() {
+		int i;
+		sbyte* lpsBaseImage = c_pScreen.BaseImage;
+		WorldOverwriteBaseImage pOB = null;
+		WorldOverlay pO = null;
+		WorldOverlayArray pOA = null;
+
+		for(i = 0; i < c_pScreen.OverwriteBaseImageCount; i++) {
+			pOB = c_pScreen.GetOverwriteBaseImage(i);
+			if(getGlobalVarValue(pOB.VarNumber) == pOB.VarValue) {
+				lpsBaseImage = pOB.BaseImage;
+				break;
+			}
+		}
+
+		if(c_pScreen.Type == 1)	Module.SetScreenImage(c_pDisplayScreen, lpsBaseImage, c_iWidthPano, c_iHeightPano, c_pScreen.Offset);
+		else					Module.SetScreenImage(c_pDisplayScreen, lpsBaseImage, c_iWidthNormal, c_iHeightNormal, c_pScreen.Offset);
+
+		for(i = 0; i < c_pScreen.OverlayCount; i++) {
+			pO = c_pScreen.GetOverlay(i);
+			if(TestConditionList(pO))
+				Module.AddScreenOverlay(c_pDisplayScreen, pO.ImagePath, pO.Offset, pO.X, pO.Y, pO.W, pO.H, 0);
+		}
+
+		for(i = 0; i < c_pScreen.OverlayCountArray; i++) {
+			pOA = c_pScreen.GetOverlayArray(i);
+			Module.AddScreenOverlay(c_pDisplayScreen, pOA.ImagePath, pOA.Offset, pOA.X, pOA.Y, pOA.W, pOA.H, getGlobalVarValue(pOA.VarDependant)*pOA.W);
+		}
+	}
+
+	private unsafe int Render() {
+		int iMenu;
+		int mx = Module.bmt(c_pMouseManager);
+		int my = Module.bmu(c_pMouseManager);
+		WorldItem pItem = null;
+
+		Module.RenderDisplay(c_pDisplayScreen);
+		if(c_pScreen.CustomFunction != 0)
+			CustomFunction(c_pScreen.CustomFunction);
+
+		if(my>512 && my<575 && !c_bHideInventory && !c_bScreenIsInventory)
+			c_pInventory.Render(mx);
+		else
+			c_pInventory.Render();
+
+		iMenu = 0;
+		if(my<100)	iMenu = c_pTopMenu.Render(mx, c_bEndGameMode);
+		else		c_pTopMenu.Render(c_bEndGameMode);
+
+		if(!c_bHideCursor) {
+			if(c_iCursorItem != 0) {
+				pItem = c_pInventory.GetItem(c_iCursorItem);
+				if(c_iCursor != 0)	pItem.Cursor2.Render(mx, my);
+				else				pItem.Cursor1.Render(mx, my);
+			} else
+				((Cursor)c_pCursors[c_iCursor]).Render(mx, my);
+		}
+		return  iMenu;
+	}
 
 	public unsafe WorldManager(int iPanoQualX, int iPanoQualY, int iTransSpeed, sbyte *lpsBlackImage, int iOffset, MouseManager* _pMouseManager, MusicManager pMusicManager, VideoPlayer* pVideoPlayer, float c_fRotationSpeed, int iTransStandard, sbyte* lpcSave, sbyte* lpcRestore, sbyte* lpcQuit, sbyte* lpcSure, int iOffset2) {
 		Init(iPanoQualX, iPanoQualY, iTransSpeed, lpsBlackImage, iOffset, _pMouseManager, pMusicManager, pVideoPlayer, c_fRotationSpeed, iTransStandard, lpcSave, lpcRestore, lpcQuit, lpcSure, iOffset2);
@@ -507,6 +699,11 @@ partial class WorldManager {
 
 
 	public void ResetGlobalVarArray(int iNumber, sbyte chValue) {
+		int i;
+		WorldGlobalVarArray pA = getGlobalVarArray(iNumber);
+
+		for(i = 0; i < pA.Width*pA.Height; i++)
+			setGlobalVarValue(pA.Start+i, chValue);
 	}
 
 	public WorldGlobalVarArray getGlobalVarArray(int iNumber) {

@@ -39,6 +39,11 @@ namespace Divided
             c_pConditions.Add(iValue);
         }
 
+        public int getCondition(int iNumber)
+        {
+            return (int) c_pConditions[iNumber];
+        }
+
         public int X
         {
             get

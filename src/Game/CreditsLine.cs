@@ -4,6 +4,13 @@ class CreditsLine
   private int               c_iWidth;
   private int               c_iNumber;
 
+  public unsafe CreditsLine(sbyte* lpcLine, int iWidth, int iType)
+  {
+    c_lpcLine = lpcLine;
+    c_iWidth  = iWidth;
+    c_iNumber = iType;
+  }
+
   public unsafe sbyte*  line           { get { return c_lpcLine; } }
   public int            width          { get { return c_iWidth; } }
 

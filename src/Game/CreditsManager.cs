@@ -23,9 +23,41 @@ partial class CreditsManager
   [DllImport("winmm.dll")]
   private static extern uint timeGetTime();
 
+  public CreditsManager(BitmapFont pFont, int iTextHeight, float fColourMult, float fX1, float fY1, float fX2, float fY2)
+  {
+    c_pFont       = pFont;
+    c_iTextHeight = iTextHeight;
+    c_fColourMult = fColourMult;
+    c_iXoffset1   = fX1;
+    c_iYoffset1   = fY1;
+    c_iXoffset2   = fX2;
+    c_iYoffset2   = fY2;
+    c_pLines      = new System.Collections.ArrayList();
+  }
+
   public unsafe void AddLine(sbyte* lpcLine)
   {
     AddLine(lpcLine, 0);
+  }
+
+  public unsafe void AddLine(sbyte* lpcLine, int iType)
+  {
+    c_pLines.Add(new CreditsLine(lpcLine, c_pFont.Width(lpcLine), iType));
+  }
+
+  // Draws the lines inside the area; false once the last one has left its top.
+  public unsafe bool Render()
+  {
+    CreditsLine pLine;
+    float fY = c_iYoffset2 - c_fSpeed * (timeGetTime() - c_dStartingTime) / 1000.0f;
+
+    for(int i = 0; i < c_pLines.Count; i++, fY += c_iTextHeight)
+    {
+      pLine = (CreditsLine)c_pLines[i];
+      if(fY >= c_iYoffset1 && fY + c_iTextHeight <= c_iYoffset2)
+        c_pFont.Draw(pLine.line, (c_iXoffset1 + c_iXoffset2 - pLine.width) / 2, fY, (pLine.type != 0) ? c_fColourMult : 1.0f);
+    }
+    return fY > c_iYoffset1;
   }
 
   public void Reset()
