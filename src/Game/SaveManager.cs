@@ -83,10 +83,10 @@ partial class SaveManager
     sbyte* pTitle = stackalloc sbyte[48];
     c_pSaveFileNames[iNumber] = new SaveFile(CheckSaveFile(iNumber));
     if(c_pSaveFileNames[iNumber].Active)
-	{
+    {
       GetName(iNumber, pTitle);
       c_pSaveFileNames[iNumber].Name = pTitle;
-	}
+    }
   }
 
   public bool CheckSaveFile(int iNumber)
@@ -119,10 +119,10 @@ partial class SaveManager
 
     WriteWord(pWriteFile, c_pWorldManager.GlobalVars.Count);
     foreach(WorldGlobalVar pVar in c_pWorldManager.GlobalVars)
-	{
+    {
       WriteWord(pWriteFile, pVar.Number);
       pWriteFile.WriteByte(pVar.Value);
-	}
+    }
 
     pWriteFile.WriteByte((Byte)c_pWorldManager.Inventory.ActiveItems.Count);
     foreach(WorldItem pItem in c_pWorldManager.Inventory.ActiveItems)
@@ -146,46 +146,46 @@ partial class SaveManager
     int iKey;
 
     for(int i = 0; i < 6; i++)
-	{
+    {
       c_pSaveFileNames[i].get_Name(pTitle);
       Module.DrawText(c_pFont, 210, 160 + i * 50, pTitle);
-	}
+    }
 
     if(Module.brk(pMouseManager))
-	{
+    {
       if(c_iEdit != -1)
         ReadSaveFile(c_iEdit);
       c_iEdit = -1;
       return false;
-	}
+    }
 
     if(Module.brj(pMouseManager) && iRow != -1)
-	{
+    {
       if(iScreen == 1)
         c_iEdit = iRow;
       else if(c_pSaveFileNames[iRow].Active)
-	  {
+      {
         LoadGame(iRow);
         c_pWorldManager.JumpToScreen(c_pWorldManager.ScreenPosition);
         return false;
-	  }
-	}
+      }
+    }
 
     if(c_iEdit != -1)
-	{
+    {
       iKey = Module.ReadKey(c_pKeyManager);
       if(iKey == 8)
         c_pSaveFileNames[c_iEdit].RemoveLastChar();
       else if(iKey == 13)
-	  {
+      {
         c_pSaveFileNames[c_iEdit].Active = true;
         SaveGame(c_iEdit);
         c_iEdit = -1;
         return false;
-	  }
+      }
       else if(iKey != 0)
         c_pSaveFileNames[c_iEdit].AddChar((Byte)iKey);
-	}
+    }
     return true;
   }
 
