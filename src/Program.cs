@@ -30,6 +30,7 @@ namespace Divided
             WorldManager pWM = null;
             WorldScreen pScreen = null;
             WorldHotspot pHotspot = null;
+            WorldOverlay pLamp = null;
             WorldBookCreator pBook = null;
             GameManager pGame = null;
 
@@ -70,7 +71,7 @@ namespace Divided
             pScreen = pWM.AddWorldScreen(2, 0, Ansi("study.png"));
             pScreen.AddPreActionList().addAction(7).addParamObject(0, (long)Wide("door.wav"));
             pScreen.AddCodeKey(400, 200, 64, 64, 10, 1, 0, 0, Ansi("key.png"), 0, (long)Wide("click.wav"));
-            WorldOverlay pLamp = pScreen.AddOverlay(600, 50, 100, 150, Ansi("lamp.png"));
+            pLamp = pScreen.AddOverlay(600, 50, 100, 150, Ansi("lamp.png"));
             pLamp.addCondition(1);
             pLamp.addCondition(11);
             pLamp.addCondition(1001);
