@@ -136,9 +136,9 @@ class RepetiveSound {
 			c_bActive = value;
 			if(value) {
 				if(c_iMax-c_iMin == 0)
-					c_dwRestartTime = Module.timeGetTime()+(uint)(Module.rand()%c_iMax);
+					c_dwRestartTime = Module.timeGetTime()+(uint)(Module.rand()%Math.Max(c_iMax, 1));
 				else
-					c_dwRestartTime = Module.timeGetTime()+(uint)(Module.rand()%(Module.rand()%(c_iMax-c_iMin)+c_iMin));
+					c_dwRestartTime = Module.timeGetTime()+(uint)(Module.rand()%Math.Max(Module.rand()%(c_iMax-c_iMin)+c_iMin, 1));
 			}
 		}
 	}
@@ -352,7 +352,7 @@ class SubtitleItem {
 		WorldSubtitleLine pS = null;
 		for(i = 0; i < c_pItems.Count; i++) {
 			pS = c_pItems[i] as WorldSubtitleLine;
-			if(pS.Time >= dwTime) return  (c_pItems[i-1] as WorldSubtitleLine).Line;
+			if(pS.Time >= dwTime) return  (c_pItems[Math.Max(i-1, 0)] as WorldSubtitleLine).Line;
 		}
 		return  pS.Line;
 	}
@@ -839,7 +839,7 @@ partial class WorldManager {
 				}
 			}
 		}
-		if(Module.brk(c_pMouseManager)) {
+		else if(Module.brk(c_pMouseManager)) {
 			if(c_iCursorItem != 0) {
 	  			c_pInventory.Click(800, c_iCursorItem);
 				c_iCursorItem = 0;

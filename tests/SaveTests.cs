@@ -1,4 +1,5 @@
 using System.IO;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace Divided.Tests
@@ -66,6 +67,19 @@ namespace Divided.Tests
 
             c_pGame = Program.Build();
             Assert.Contains("\"kept\" at 210,260", Frames("200 50 left", ""));
+        }
+
+        [Fact]
+        public void TruncatedSaveFileShowsItsTitleAndRestoresNothing()
+        {
+            Directory.CreateDirectory("save");
+            File.WriteAllBytes("save/save0.sav", new byte[] { 97, 98, 99 });
+            c_pGame = Program.Build();
+            Assert.Contains("\"abc\" at 210,160;", Frames("400 50 left", "400 50 left", ""));
+
+            Assert.True(Task.Run(() => Frames("300 160 left", "400 300")).Wait(5000));
+            Assert.Equal(1, Global.WM.ScreenPosition);
+            Assert.Single(Global.WM.Inventory.ActiveItems);
         }
 
         [Fact]

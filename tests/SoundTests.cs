@@ -34,6 +34,10 @@ namespace Divided.Tests
             c_pWM.ActivateRepetiveSound(5, 10, 20);
             Program.c_pGameSoundManager.Clear();
             Assert.Equal(0, Count(Frames("", "", "", ""), "wind.wav"));
+
+            c_pWM.DeactivateRepetiveSound(5);
+            c_pWM.ActivateRepetiveSound(5, 0, 0);
+            Assert.True(Count(Frames("", ""), "wind.wav") >= 1);
         }
 
         [Fact]
@@ -53,6 +57,7 @@ namespace Divided.Tests
             pSubtitles.Add(1000, Program.Ansi("second"));
             pSubtitles.Add(2000, Program.Ansi("third"));
 
+            Assert.Equal("first", new string(pSubtitles.Get(0)));
             Assert.Equal("second", new string(pSubtitles.Get(1500)));
             Assert.Equal("second", new string(pSubtitles.Get(2000)));
             Assert.Equal("third", new string(pSubtitles.Get(5000)));

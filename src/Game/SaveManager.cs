@@ -202,7 +202,7 @@ partial class SaveManager
     int i;
     for(i = 0; i < 48; i++)
 	{
-      SByte cChar = (SByte)pReadFile.ReadByte();
+      SByte cChar = (SByte)Math.Max(pReadFile.ReadByte(), 0);
       pChar[i] = cChar;
       if(cChar == 0)
         break;
@@ -235,7 +235,13 @@ partial class SaveManager
                                          System.IO.FileMode.Open, 
                                          System.IO.FileAccess.ReadWrite, 
                                          System.IO.FileShare.None);
-    while((Byte)pReadFile.ReadByte() != 0);
+    int iChar;
+    while((iChar = pReadFile.ReadByte()) > 0);
+    if(iChar < 0)
+	{
+      pReadFile.Close();
+	  return;
+	}
 
     c_pWorldManager.ScreenPosition = ((Byte)pReadFile.ReadByte()*256 + 
                                       (Byte)pReadFile.ReadByte());
