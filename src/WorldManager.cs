@@ -32,7 +32,7 @@ partial class WorldTopMenu {
 	private unsafe int RenderFin(int iX, [MarshalAs (UnmanagedType.U1)] bool bEndGameMode) {
 		int iR = 0;
 
-		if(Module.bmu(c_pMouseManager)<100 && Module.brj(c_pMouseManager)) {
+		if(Module.GetMouseY(c_pMouseManager)<100 && Module.LeftClicked(c_pMouseManager)) {
 			if(!bEndGameMode && iX>=150 && iX<300)
 				iR = 1;
 			else if(iX>=325 && iX<475) {
@@ -571,8 +571,8 @@ partial class WorldManager {
 
 	private unsafe int Render() {
 		int iMenu;
-		int mx = Module.bmt(c_pMouseManager);
-		int my = Module.bmu(c_pMouseManager);
+		int mx = Module.GetMouseX(c_pMouseManager);
+		int my = Module.GetMouseY(c_pMouseManager);
 		WorldItem pItem = null;
 
 		Module.RenderDisplay(c_pDisplayScreen);
@@ -797,49 +797,49 @@ partial class WorldManager {
 		bMF             = false;
 		c_fRotation     = Module.bok(c_pDisplayScreen);
 		
-		if(Module.bmu(c_pMouseManager)>100 && Module.bmu(c_pMouseManager)<500) {
+		if(Module.GetMouseY(c_pMouseManager)>100 && Module.GetMouseY(c_pMouseManager)<500) {
 			bMF = true;
 			if(c_pScreen.Type == 1) {
-				if(Module.bmt(c_pMouseManager)<100) {
+				if(Module.GetMouseX(c_pMouseManager)<100) {
 					bMF		= false;
 					c_iCursor = 2;
-					Module.bog(c_pDisplayScreen, (100-Module.bmt(c_pMouseManager))/c_fRotationSpeed*fTime);
-				} else if(Module.bmt(c_pMouseManager)>700) {
+					Module.bog(c_pDisplayScreen, (100-Module.GetMouseX(c_pMouseManager))/c_fRotationSpeed*fTime);
+				} else if(Module.GetMouseX(c_pMouseManager)>700) {
 					bMF		= false;
 					c_iCursor = 3;
-					Module.bog(c_pDisplayScreen, (Module.bmt(c_pMouseManager)-700)/-c_fRotationSpeed*fTime);
+					Module.bog(c_pDisplayScreen, (Module.GetMouseX(c_pMouseManager)-700)/-c_fRotationSpeed*fTime);
 				}
-				mx	= (int)(Module.bmt(c_pMouseManager)-400+Module.bok(c_pDisplayScreen)/3.1415927f/2*-2048);
+				mx	= (int)(Module.GetMouseX(c_pMouseManager)-400+Module.bok(c_pDisplayScreen)/3.1415927f/2*-2048);
 				while(mx<0)    mx+= 2048;
 				while(mx>2048) mx-= 2048;
-				my	= (Module.bmu(c_pMouseManager)-100)*512/400;
+				my	= (Module.GetMouseY(c_pMouseManager)-100)*512/400;
 			} else {
-				mx	= Module.bmt(c_pMouseManager)*1024/800;
-				my	= (Module.bmu(c_pMouseManager)-100)*512/400;
+				mx	= Module.GetMouseX(c_pMouseManager)*1024/800;
+				my	= (Module.GetMouseY(c_pMouseManager)-100)*512/400;
 			}
 		}
 
-		if(Module.bmu(c_pMouseManager)>512 && Module.bmu(c_pMouseManager)<575 && !c_bScreenIsInventory && !c_bHideInventory) {
-			if(Module.brj(c_pMouseManager)) {
+		if(Module.GetMouseY(c_pMouseManager)>512 && Module.GetMouseY(c_pMouseManager)<575 && !c_bScreenIsInventory && !c_bHideInventory) {
+			if(Module.LeftClicked(c_pMouseManager)) {
 				iHereItemClicked = c_iCursorItem;
-				c_iCursorItem	 = c_pInventory.Click(Module.bmt(c_pMouseManager));
+				c_iCursorItem	 = c_pInventory.Click(Module.GetMouseX(c_pMouseManager));
 				if(iHereItemClicked != 0) {
-					c_pInventory.Click(Module.bmt(c_pMouseManager), iHereItemClicked);
+					c_pInventory.Click(Module.GetMouseX(c_pMouseManager), iHereItemClicked);
 				}
 			}
-			if(Module.brk(c_pMouseManager)) {
+			if(Module.RightClicked(c_pMouseManager)) {
 				if(c_iCursorItem != 0) {
 					c_pInventory.Click(800, c_iCursorItem);
 					c_iCursorItem = 0;
 				} else {
-					dx = c_pInventory.RClick(Module.bmt(c_pMouseManager));
+					dx = c_pInventory.RClick(Module.GetMouseX(c_pMouseManager));
 					if(dx != 0) {
 						JumpToInventoryScreen(dx);
 					}
 				}
 			}
 		}
-		else if(Module.brk(c_pMouseManager)) {
+		else if(Module.RightClicked(c_pMouseManager)) {
 			if(c_iCursorItem != 0) {
 	  			c_pInventory.Click(800, c_iCursorItem);
 				c_iCursorItem = 0;
@@ -872,7 +872,7 @@ partial class WorldManager {
 						c_iCursor = pSL.Cursor;
 					}
 					
-					if(Module.brj(c_pMouseManager)) {
+					if(Module.LeftClicked(c_pMouseManager)) {
 						// Alle Actionlists heraussuchen, die ausgeführt werden sollen
 						if(c_iCursorItem == 0)		pSL.getActionlist(true, 0, pALR);
 						else						pSL.getActionlist(false, c_iCursorItem, pALR);
@@ -982,7 +982,7 @@ partial class WorldManager {
 	public unsafe void CustomFunction(int iNumber) {
 		switch(iNumber) {
 			case 1:
-				int iTemp = (int)(Module.sqrt(Module.pow(Module.bmt(c_pMouseManager) - 424, 2) + Module.pow(Module.bmu(c_pMouseManager) - 366, 2))*3 + 50);
+				int iTemp = (int)(Module.sqrt(Module.pow(Module.GetMouseX(c_pMouseManager) - 424, 2) + Module.pow(Module.GetMouseY(c_pMouseManager) - 366, 2))*3 + 50);
 				ActivateRepetiveSound(4, iTemp-10, iTemp);
 				break;
 		}

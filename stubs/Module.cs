@@ -123,17 +123,17 @@ static unsafe class Module
         }
     }
 
-    public static int bmt(MouseManager* pMouse) { return pMouse->c_iX; }
-    public static int bmu(MouseManager* pMouse) { return pMouse->c_iY; }
+    public static int GetMouseX(MouseManager* pMouse) { return pMouse->c_iX; }
+    public static int GetMouseY(MouseManager* pMouse) { return pMouse->c_iY; }
 
-    public static bool brj(MouseManager* pMouse)
+    public static bool LeftClicked(MouseManager* pMouse)
     {
         bool bClicked = pMouse->c_bLeft;
         pMouse->c_bLeft = false;
         return bClicked;
     }
 
-    public static bool brk(MouseManager* pMouse)
+    public static bool RightClicked(MouseManager* pMouse)
     {
         bool bClicked = pMouse->c_bRight;
         pMouse->c_bRight = false;

@@ -53,8 +53,8 @@ class MenuManager
   public unsafe bool Run()
   {
     bool bStay = true;
-    int iX = Module.bmt(c_pMouseManager);
-    int iY = Module.bmu(c_pMouseManager);
+    int iX = Module.GetMouseX(c_pMouseManager);
+    int iY = Module.GetMouseY(c_pMouseManager);
 
     Module.DrawImage(c_pFullScreen, c_pBackground, 0, 0, 1.0f);
     Module.DrawImage(c_pFullScreen, (c_iCurrentMenu == 1) ? c_pSave : ((c_iCurrentMenu == 2) ? c_pRestore : c_pCredits), 0, 0, 1.0f);

@@ -142,7 +142,7 @@ partial class SaveManager
   public unsafe bool Run(int iScreen, MouseManager* pMouseManager)
   {
     sbyte* pTitle = stackalloc sbyte[48];
-    int iRow = Row(Module.bmt(pMouseManager), Module.bmu(pMouseManager));
+    int iRow = Row(Module.GetMouseX(pMouseManager), Module.GetMouseY(pMouseManager));
     int iKey;
 
     for(int i = 0; i < 6; i++)
@@ -151,7 +151,7 @@ partial class SaveManager
       Module.DrawText(c_pFont, 210, 160 + i * 50, pTitle);
     }
 
-    if(Module.brk(pMouseManager))
+    if(Module.RightClicked(pMouseManager))
     {
       if(c_iEdit != -1)
         ReadSaveFile(c_iEdit);
@@ -159,7 +159,7 @@ partial class SaveManager
       return false;
     }
 
-    if(Module.brj(pMouseManager) && iRow != -1)
+    if(Module.LeftClicked(pMouseManager) && iRow != -1)
     {
       if(iScreen == 1)
         c_iEdit = iRow;
