@@ -482,7 +482,7 @@ partial class WorldManager {
 	private unsafe void JumpToInventoryScreen(int iNumber) {
 		DeactivateAllRepetiveSounds();
 		c_pLastScreen				=  c_pScreen;
-		c_fLastRotation				=  Module.bok(c_pDisplayScreen);
+		c_fLastRotation				=  Module.GetRotation(c_pDisplayScreen);
 		c_iCursor					=  4;
 		c_iInventoryItem			=  iNumber;
 		Render();
@@ -527,7 +527,7 @@ partial class WorldManager {
 					break;
 				case 1:		// Screen neu aufbauen
 					BuildScreenImage();
-					Module.bod(c_pDisplayScreen, (int)(float)pA.getParamValueObject(0));
+					Module.StartTransition(c_pDisplayScreen, (int)(float)pA.getParamValueObject(0));
 					break;
 				case 7:		// Sound abspielen
 					AddSound((long)pA.getParamValueObject(0));
@@ -795,7 +795,7 @@ partial class WorldManager {
 		mx		        = 0;
 		my		        = 0;
 		bMF             = false;
-		c_fRotation     = Module.bok(c_pDisplayScreen);
+		c_fRotation     = Module.GetRotation(c_pDisplayScreen);
 		
 		if(Module.GetMouseY(c_pMouseManager)>100 && Module.GetMouseY(c_pMouseManager)<500) {
 			bMF = true;
@@ -803,13 +803,13 @@ partial class WorldManager {
 				if(Module.GetMouseX(c_pMouseManager)<100) {
 					bMF		= false;
 					c_iCursor = 2;
-					Module.bog(c_pDisplayScreen, (100-Module.GetMouseX(c_pMouseManager))/c_fRotationSpeed*fTime);
+					Module.Rotate(c_pDisplayScreen, (100-Module.GetMouseX(c_pMouseManager))/c_fRotationSpeed*fTime);
 				} else if(Module.GetMouseX(c_pMouseManager)>700) {
 					bMF		= false;
 					c_iCursor = 3;
-					Module.bog(c_pDisplayScreen, (Module.GetMouseX(c_pMouseManager)-700)/-c_fRotationSpeed*fTime);
+					Module.Rotate(c_pDisplayScreen, (Module.GetMouseX(c_pMouseManager)-700)/-c_fRotationSpeed*fTime);
 				}
-				mx	= (int)(Module.GetMouseX(c_pMouseManager)-400+Module.bok(c_pDisplayScreen)/3.1415927f/2*-2048);
+				mx	= (int)(Module.GetMouseX(c_pMouseManager)-400+Module.GetRotation(c_pDisplayScreen)/3.1415927f/2*-2048);
 				while(mx<0)    mx+= 2048;
 				while(mx>2048) mx-= 2048;
 				my	= (Module.GetMouseY(c_pMouseManager)-100)*512/400;
@@ -845,7 +845,7 @@ partial class WorldManager {
 				c_iCursorItem = 0;
 			}
 			if(c_bScreenIsInventory) {
-				Module.boj(c_pDisplayScreen, c_fLastRotation);
+				Module.SetBackRotation(c_pDisplayScreen, c_fLastRotation);
 				c_iCursor = 4;
 				Render();
 				c_bScreenIsInventory = false;
@@ -914,10 +914,10 @@ partial class WorldManager {
 
 		BuildScreenImage();
 		
-		Module.boc(c_pDisplayScreen, c_pScreen.Type);	// SCREEN AN BILDSCHIRM ÜBERGEBEN
+		Module.SetScreenType(c_pDisplayScreen, c_pScreen.Type);	// SCREEN AN BILDSCHIRM ÜBERGEBEN
 
 		try {
-			Module.bod(c_pDisplayScreen, iTransSpeed);	// TRANSITION STARTEN
+			Module.StartTransition(c_pDisplayScreen, iTransSpeed);	// TRANSITION STARTEN
 		}
 		catch(System.Exception pEx) {
 			pE = pEx;
@@ -946,8 +946,8 @@ partial class WorldManager {
 		
 		BuildScreenImage();
 
-		Module.boc(c_pDisplayScreen, c_pScreen.Type);
-		Module.bod(c_pDisplayScreen, 0);
+		Module.SetScreenType(c_pDisplayScreen, c_pScreen.Type);
+		Module.StartTransition(c_pDisplayScreen, 0);
 
 		c_iScreenPosition = iNumber;
 	}
@@ -963,11 +963,11 @@ partial class WorldManager {
 	public unsafe float Rotation {
 		get { return  c_fRotation; }
 
-		set { Module.boh(c_pDisplayScreen, value); }
+		set { Module.SetRotation(c_pDisplayScreen, value); }
 	}
 	
 	public unsafe float BackRotation {
-		set { Module.boj(c_pDisplayScreen,value); }
+		set { Module.SetBackRotation(c_pDisplayScreen,value); }
 	}
 
 	public int ScreenPosition {

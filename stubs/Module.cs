@@ -48,13 +48,13 @@ static unsafe class Module
         return New<DisplayScreen>();
     }
 
-    public static float bok(DisplayScreen* pDisplay)                { return pDisplay->c_fRotation; }
-    public static void bog(DisplayScreen* pDisplay, float fTurn)    { boh(pDisplay, pDisplay->c_fRotation + fTurn); }
-    public static void boj(DisplayScreen* pDisplay, float fBack)    { boh(pDisplay, fBack); }
-    public static void boc(DisplayScreen* pDisplay, int iType)      { pDisplay->c_iType = iType; }
-    public static void bod(DisplayScreen* pDisplay, int iSpeed)     { c_sShown = c_sBuilding; }
+    public static float GetRotation(DisplayScreen* pDisplay)                    { return pDisplay->c_fRotation; }
+    public static void Rotate(DisplayScreen* pDisplay, float fTurn)             { SetRotation(pDisplay, pDisplay->c_fRotation + fTurn); }
+    public static void SetBackRotation(DisplayScreen* pDisplay, float fBack)    { SetRotation(pDisplay, fBack); }
+    public static void SetScreenType(DisplayScreen* pDisplay, int iType)        { pDisplay->c_iType = iType; }
+    public static void StartTransition(DisplayScreen* pDisplay, int iSpeed)     { c_sShown = c_sBuilding; }
 
-    public static void boh(DisplayScreen* pDisplay, float fRotation)
+    public static void SetRotation(DisplayScreen* pDisplay, float fRotation)
     {
         float fFull = 2 * 3.1415927f;
         pDisplay->c_fRotation = fRotation - fFull * (float)Math.Floor(fRotation / fFull);
