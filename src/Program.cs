@@ -34,7 +34,7 @@ namespace Divided
             WorldBookCreator pBook = null;
             GameManager pGame = null;
 
-            Module.aiv = Module.New<IDirect3DDevice9>();
+            Module.g_pDevice = Module.New<IDirect3DDevice9>();
             c_pMouseManager = Module.New<MouseManager>();
             c_pMouseManager->c_iX = 400;
             c_pMouseManager->c_iY = 300;

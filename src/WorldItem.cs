@@ -12,11 +12,11 @@ namespace Divided
         public WorldItem(int iNumber, sbyte* lpcBaseTexture, sbyte* lpcCursorImg1, sbyte* lpcCursorImg1_alpha, sbyte* lpcCursorImg2, sbyte* lpcCursorImg2_alpha, ushort* lpcSound, int iWidth, int iHeight, int iHotspotX, int iHotspotY, int iOffset, int iShowScreen)
         {
             c_iNumber = iNumber;
-            c_pBaseTexture = Module.LoadTexture(Module.aiv, lpcBaseTexture, null, iOffset);
+            c_pBaseTexture = Module.LoadTexture(Module.g_pDevice, lpcBaseTexture, null, iOffset);
 
-            c_pCursor1 = new Cursor(Module.aiv);
+            c_pCursor1 = new Cursor(Module.g_pDevice);
             c_pCursor1.OpenImageFile(lpcCursorImg1, lpcCursorImg1_alpha, iWidth, iHeight, iHotspotX, iHotspotY, iOffset);
-            c_pCursor2 = new Cursor(Module.aiv);
+            c_pCursor2 = new Cursor(Module.g_pDevice);
             c_pCursor2.OpenImageFile(lpcCursorImg2, lpcCursorImg2_alpha, iWidth, iHeight, iHotspotX, iHotspotY, iOffset);
 
             c_lpcSound = lpcSound;

@@ -21,10 +21,10 @@ partial class WorldTopMenu {
 
 	public unsafe WorldTopMenu(MouseManager* pMouseManager, sbyte* lpcSave, sbyte* lpcRestore, sbyte* lpcQuit, sbyte* lpcSure, int iOffset) {
 		c_pMouseManager			= pMouseManager;
-		c_pTextures.c_pSave		= Module.LoadTexture(Module.aiv, lpcSave, null, iOffset);
-		c_pTextures.c_pRestore	= Module.LoadTexture(Module.aiv, lpcRestore, null, iOffset);
-		c_pTextures.c_pQuit		= Module.LoadTexture(Module.aiv, lpcQuit, null, iOffset);
-		c_pTextures.c_pSure		= Module.LoadTexture(Module.aiv, lpcSure, null, iOffset);
+		c_pTextures.c_pSave		= Module.LoadTexture(Module.g_pDevice, lpcSave, null, iOffset);
+		c_pTextures.c_pRestore	= Module.LoadTexture(Module.g_pDevice, lpcRestore, null, iOffset);
+		c_pTextures.c_pQuit		= Module.LoadTexture(Module.g_pDevice, lpcQuit, null, iOffset);
+		c_pTextures.c_pSure		= Module.LoadTexture(Module.g_pDevice, lpcSure, null, iOffset);
 		c_pFullScreenImage		= Module.New<FullScreenImage>();
 	}
 
@@ -506,8 +506,8 @@ partial class WorldManager {
 		c_fRotationSpeed	= fRotationSpeed;
 		c_iTransStandard	= iTransStandard;
 
-		c_pBlackTexture		= Module.LoadTexture(Module.aiv, lpsBlackImage, null, iOffset);
-		c_pDisplayScreen	= Module.CreateDisplay(Module.aiv, iPanoQualX, iPanoQualY, iTransSpeed, c_pBlackTexture);
+		c_pBlackTexture		= Module.LoadTexture(Module.g_pDevice, lpsBlackImage, null, iOffset);
+		c_pDisplayScreen	= Module.CreateDisplay(Module.g_pDevice, iPanoQualX, iPanoQualY, iTransSpeed, c_pBlackTexture);
 
 		c_pInventory		= new  WorldInventory();
 		c_pTopMenu			= new  WorldTopMenu(_pMouseManager, lpcSave, lpcRestore, lpcQuit, lpcSure, iOffset2);
@@ -763,7 +763,7 @@ partial class WorldManager {
 
 	public unsafe void AddCursor(sbyte *lpsFileName, sbyte *lpsAlpha, int iW, int iH, int iXhs, int iYhs, int iOffset) {
 		Cursor pNew = null;
-		pNew = new  Cursor(Module.aiv);
+		pNew = new  Cursor(Module.g_pDevice);
 		pNew.OpenImageFile(lpsFileName, lpsAlpha, iW, iH, iXhs, iYhs, iOffset);
 		c_pCursors.Add(pNew);
 	}

@@ -10,7 +10,7 @@ using System.Threading;
 
 static unsafe class Module
 {
-    public static IDirect3DDevice9*     aiv;
+    public static IDirect3DDevice9*     g_pDevice;
 
     private static List<string>         c_pDrawn = new List<string>();
     private static string               c_sBuilding = "";

@@ -37,15 +37,15 @@ class MenuManager
   public unsafe void Load()
   {
     c_pFullScreen    = Module.New<FullScreenImage>();
-    c_pBackground    = Module.LoadTexture(Module.aiv, MenuFile("background.png"), null, 0);
-    c_pSave          = Module.LoadTexture(Module.aiv, MenuFile("save.png"), null, 0);
-    c_pRestore       = Module.LoadTexture(Module.aiv, MenuFile("restore.png"), null, 0);
-    c_pCredits       = Module.LoadTexture(Module.aiv, MenuFile("credits.png"), null, 0);
-    c_pBlackTexture  = Module.LoadTexture(Module.aiv, MenuFile("black.png"), null, 0);
+    c_pBackground    = Module.LoadTexture(Module.g_pDevice, MenuFile("background.png"), null, 0);
+    c_pSave          = Module.LoadTexture(Module.g_pDevice, MenuFile("save.png"), null, 0);
+    c_pRestore       = Module.LoadTexture(Module.g_pDevice, MenuFile("restore.png"), null, 0);
+    c_pCredits       = Module.LoadTexture(Module.g_pDevice, MenuFile("credits.png"), null, 0);
+    c_pBlackTexture  = Module.LoadTexture(Module.g_pDevice, MenuFile("black.png"), null, 0);
 
-    c_pCursor        = new Cursor(Module.aiv);
+    c_pCursor        = new Cursor(Module.g_pDevice);
     c_pCursor.OpenImageFile(MenuFile("cursor.png"), MenuFile("cursor_alpha.png"), 32, 32, 0, 0);
-    c_pCursorLight   = new Cursor(Module.aiv);
+    c_pCursorLight   = new Cursor(Module.g_pDevice);
     c_pCursorLight.OpenImageFile(MenuFile("cursor_light.png"), MenuFile("cursor_alpha.png"), 32, 32, 0, 0);
   }
 
