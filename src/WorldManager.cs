@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Runtime.InteropServices;
 
-unsafe struct bf {
+unsafe struct TopMenuTextures {
 	public Texture* c_pSave;
 	public Texture* c_pRestore;
 	public Texture* c_pQuit;
@@ -14,7 +14,7 @@ partial class WorldTopMenu {
 	float c_fSemiTransparent;
 	unsafe FullScreenImage* c_pFullScreenImage;
 	unsafe MouseManager* c_pMouseManager;
-	bf c_pTextures;
+	TopMenuTextures c_pTextures;
 	unsafe D3Dmat* c_pD3Dmat;
 	bool c_bQuit;
 	bool c_bRestore;
