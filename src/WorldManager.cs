@@ -363,7 +363,7 @@ class SubtitleItem {
 
 partial class WorldManager {
 
-	private unsafe FullScreenImage* c_iFullScreenImage;
+	private unsafe FullScreenImage* c_pFullScreenImage;
 	private unsafe MouseManager* c_pMouseManager;
 	private MusicManager c_pMusicManager;
 	private unsafe Texture* c_pBlackTexture;
@@ -599,12 +599,12 @@ partial class WorldManager {
 		return  iMenu;
 	}
 
-	public unsafe WorldManager(int iPanoQualX, int iPanoQualY, int iTransSpeed, sbyte *lpsBlackImage, int iOffset, MouseManager* _pMouseManager, MusicManager pMusicManager, VideoPlayer* pVideoPlayer, float c_fRotationSpeed, int iTransStandard, sbyte* lpcSave, sbyte* lpcRestore, sbyte* lpcQuit, sbyte* lpcSure, int iOffset2) {
-		Init(iPanoQualX, iPanoQualY, iTransSpeed, lpsBlackImage, iOffset, _pMouseManager, pMusicManager, pVideoPlayer, c_fRotationSpeed, iTransStandard, lpcSave, lpcRestore, lpcQuit, lpcSure, iOffset2);
+	public unsafe WorldManager(int iPanoQualX, int iPanoQualY, int iTransSpeed, sbyte *lpsBlackImage, int iOffset, MouseManager* _pMouseManager, MusicManager pMusicManager, VideoPlayer* pVideoPlayer, float fRotationSpeed, int iTransStandard, sbyte* lpcSave, sbyte* lpcRestore, sbyte* lpcQuit, sbyte* lpcSure, int iOffset2) {
+		Init(iPanoQualX, iPanoQualY, iTransSpeed, lpsBlackImage, iOffset, _pMouseManager, pMusicManager, pVideoPlayer, fRotationSpeed, iTransStandard, lpcSave, lpcRestore, lpcQuit, lpcSure, iOffset2);
 	}
 
-	public unsafe WorldManager(int iPanoQualX, int iPanoQualY, int iTransSpeed, sbyte *lpsBlackImage, MouseManager* _pMouseManager, MusicManager pMusicManager, VideoPlayer* pVideoPlayer, float c_fRotationSpeed, int iTransStandard, sbyte* lpcSave, sbyte* lpcRestore, sbyte* lpcQuit, sbyte* lpcSure, int iOffset2) {
-		Init(iPanoQualX, iPanoQualY, iTransSpeed, lpsBlackImage, 0, _pMouseManager, pMusicManager, pVideoPlayer, c_fRotationSpeed, iTransStandard, lpcSave, lpcRestore, lpcQuit, lpcSure, iOffset2);
+	public unsafe WorldManager(int iPanoQualX, int iPanoQualY, int iTransSpeed, sbyte *lpsBlackImage, MouseManager* _pMouseManager, MusicManager pMusicManager, VideoPlayer* pVideoPlayer, float fRotationSpeed, int iTransStandard, sbyte* lpcSave, sbyte* lpcRestore, sbyte* lpcQuit, sbyte* lpcSure, int iOffset2) {
+		Init(iPanoQualX, iPanoQualY, iTransSpeed, lpsBlackImage, 0, _pMouseManager, pMusicManager, pVideoPlayer, fRotationSpeed, iTransStandard, lpcSave, lpcRestore, lpcQuit, lpcSure, iOffset2);
 	}
 
 	public void SetTextureSizes(int iWidthPano, int iHeightPano, int iWidthNormal, int iHeightNormal) {

@@ -8,11 +8,11 @@ partial class CreditsManager
 
                                                   // roll up each second.
   private float                      c_fColourMult;
-  private float                      c_iXoffset1;     
-  private float                      c_iYoffset1;
+  private float                      c_fXoffset1;     
+  private float                      c_fYoffset1;
 
-  private float                      c_iXoffset2;     
-  private float                      c_iYoffset2;
+  private float                      c_fXoffset2;     
+  private float                      c_fYoffset2;
 
   private int                        c_iTextHeight;
 
@@ -28,10 +28,10 @@ partial class CreditsManager
     c_pFont       = pFont;
     c_iTextHeight = iTextHeight;
     c_fColourMult = fColourMult;
-    c_iXoffset1   = fX1;
-    c_iYoffset1   = fY1;
-    c_iXoffset2   = fX2;
-    c_iYoffset2   = fY2;
+    c_fXoffset1   = fX1;
+    c_fYoffset1   = fY1;
+    c_fXoffset2   = fX2;
+    c_fYoffset2   = fY2;
     c_pLines      = new System.Collections.ArrayList();
   }
 
@@ -49,15 +49,15 @@ partial class CreditsManager
   public unsafe bool Render()
   {
     CreditsLine pLine;
-    float fY = c_iYoffset2 - c_fSpeed * (timeGetTime() - c_dStartingTime) / 1000.0f;
+    float fY = c_fYoffset2 - c_fSpeed * (timeGetTime() - c_dStartingTime) / 1000.0f;
 
     for(int i = 0; i < c_pLines.Count; i++, fY += c_iTextHeight)
     {
       pLine = (CreditsLine)c_pLines[i];
-      if(fY >= c_iYoffset1 && fY + c_iTextHeight <= c_iYoffset2)
-        c_pFont.Draw(pLine.line, (c_iXoffset1 + c_iXoffset2 - pLine.width) / 2, fY, (pLine.type != 0) ? c_fColourMult : 1.0f);
+      if(fY >= c_fYoffset1 && fY + c_iTextHeight <= c_fYoffset2)
+        c_pFont.Draw(pLine.line, (c_fXoffset1 + c_fXoffset2 - pLine.width) / 2, fY, (pLine.type != 0) ? c_fColourMult : 1.0f);
     }
-    return fY > c_iYoffset1;
+    return fY > c_fYoffset1;
   }
 
   public void Reset()
