@@ -21,9 +21,7 @@ namespace Divided
 
         public WorldAction addAction(int iType)
         {
-            WorldAction pAction = null;
-
-            pAction = new WorldAction(iType);
+            WorldAction pAction = new WorldAction(iType);
             c_pActions.Add(pAction);
 
             return pAction;
@@ -31,8 +29,7 @@ namespace Divided
 
         public WorldAction getAction(int iNumber)
         {
-            object pObject = c_pActions[iNumber];
-            return (WorldAction) pObject;
+            return (WorldAction) c_pActions[iNumber];
         }
 
         public void addCondition(int iValue)

@@ -20,7 +20,6 @@ namespace Divided
         {
             WorldGlobalVar pVar = null;
 
-            pVar = null;
             for (int i = 0; i < c_pVars.Count; ++i)
             {
                 pVar = (WorldGlobalVar) c_pVars[i];
@@ -35,9 +34,7 @@ namespace Divided
 
         private void IncreaseSpot(int iX, int iY)
         {
-            WorldGlobalVar pVar = null;
-
-            pVar = getVar(iX + iY * c_iWidth + c_iStart);
+            WorldGlobalVar pVar = getVar(iX + iY * c_iWidth + c_iStart);
             if (pVar.Value < c_iNumberMax)
             {
                 pVar.Value++;

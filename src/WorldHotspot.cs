@@ -61,44 +61,35 @@ namespace Divided
 
         public void addVarDependantLocation(int iVar, int iValue, int iLocation1, int iLocation2)
         {
-            WorldActionlist pActionlist = null;
-            WorldAction pAction = null;
-            
-            pActionlist = AddActionlist(true, 0);
+            WorldActionlist pActionlist = AddActionlist(true, 0);
             pActionlist.addCondition(1);
             pActionlist.addCondition(iVar);
             pActionlist.addCondition(1001);
             pActionlist.addCondition(0);
             pActionlist.addCondition(iValue);
 
-            pAction = pActionlist.addAction(0);
-            pAction.addParam(0, iLocation1);
+            pActionlist.addAction(0).addParam(0, iLocation1);
 
             pActionlist = AddActionlist(true, 0);
             pActionlist.addCondition(1);
-            pActionlist.addCondition((iVar));
+            pActionlist.addCondition(iVar);
             pActionlist.addCondition(1004);
             pActionlist.addCondition(0);
             pActionlist.addCondition(iValue);
 
-            pAction = pActionlist.addAction(0);
-            pAction.addParam(0, iLocation2);
+            pActionlist.addAction(0).addParam(0, iLocation2);
         }
 
         public void addVarDependantLocation(int iVar, int iValue, int iLocation)
         {
-            WorldActionlist pActionlist = null;
-            WorldAction pAction = null;
-
-            pActionlist = AddActionlist(true, 0);
+            WorldActionlist pActionlist = AddActionlist(true, 0);
             pActionlist.addCondition(1);
             pActionlist.addCondition(iVar);
             pActionlist.addCondition(1001);
             pActionlist.addCondition(0);
             pActionlist.addCondition(iValue);
 
-            pAction = pActionlist.addAction(0);
-            pAction.addParam(0, iLocation);
+            pActionlist.addAction(0).addParam(0, iLocation);
         }
 
         public void AddActionlist(WorldActionlist pActionlist)
@@ -108,8 +99,7 @@ namespace Divided
 
         public WorldActionlist AddActionlist([MarshalAs(UnmanagedType.U1)]bool bType, int iNumber)
         {
-            WorldActionlist pActionlist = null;
-            pActionlist = new WorldActionlist(bType, iNumber);
+            WorldActionlist pActionlist = new WorldActionlist(bType, iNumber);
             c_pActionlists.Add(pActionlist);
             return pActionlist;
         }
@@ -117,8 +107,6 @@ namespace Divided
         public void getActionlist([MarshalAs(UnmanagedType.U1)]bool bType, int iNumber, ArrayList pLists)
         {
             WorldActionlist pActionlist = null;
-            
-            pActionlist = null;
             
             for (int i = 0; i < c_pActionlists.Count; ++i)
             {

@@ -42,15 +42,12 @@ namespace Divided
 
         private WorldItem getActiveItemBN(int iNumber)
         {
-            object o = null;
-            o = c_pActiveItems[iNumber];
-            return (WorldItem)o;
+            return (WorldItem)c_pActiveItems[iNumber];
         }
 
         private void InsertActiveItem(int iNumber, int iPos)
         {
             WorldItem pItem = null;
-            pItem = null;
             
             for (int i = 0; i < c_pActiveItems.Count; ++i)
             {
@@ -80,17 +77,13 @@ namespace Divided
 
         public void AddItem(int iNumber, sbyte* lpcBaseTexture, sbyte* lpcCursorImg1, sbyte* lpcCursorImg1_alpha, sbyte* lpcCursorImg2, sbyte* lpcCursorImg2_alpha, ushort* lpcSound, int iWidth, int iHeight, int iHotspotX, int iHotspotY, int iOffset, int iShowScreen)
         {
-            WorldItem pItem = null;
-
-            pItem = new WorldItem(iNumber, lpcBaseTexture, lpcCursorImg1, lpcCursorImg1_alpha, lpcCursorImg2, lpcCursorImg2_alpha, lpcSound, iWidth, iHeight, iHotspotX, iHotspotY, iOffset, iShowScreen);
-            c_pAllItems.Add(pItem);
+            c_pAllItems.Add(new WorldItem(iNumber, lpcBaseTexture, lpcCursorImg1, lpcCursorImg1_alpha, lpcCursorImg2, lpcCursorImg2_alpha, lpcSound, iWidth, iHeight, iHotspotX, iHotspotY, iOffset, iShowScreen));
         }
 
         public WorldItem GetItem(int iNumber)
         {
             WorldItem pWI = null;
             
-            pWI = null;
             for (int i = 0; i < c_pAllItems.Count; ++i)
             {
                 pWI = (WorldItem)c_pAllItems[i];
@@ -125,10 +118,7 @@ namespace Divided
         public void Click(int iX, int iItem)
         {
             int iCoor = 0;
-            int iCoorBasic = 0;
-
-            iCoor = 0;
-            iCoorBasic = (c_pActiveItems.Count * -50);
+            int iCoorBasic = (c_pActiveItems.Count * -50);
             
             for (int i = 0; i < c_pActiveItems.Count; ++i)
             {
@@ -145,11 +135,8 @@ namespace Divided
         public int Click(int iX)
         {
             int iCoor = 0;
-            int iCoorBasic = 0;
+            int iCoorBasic = (c_pActiveItems.Count * -50);
             int iNumber = 0;
-
-            iCoor = 0;
-            iCoorBasic = (c_pActiveItems.Count * -50);
 
             for (int i = 0; i < c_pActiveItems.Count; ++i)
             {
@@ -168,19 +155,14 @@ namespace Divided
         public int RClick(int iX)
         {
             int iCoor = 0;
-            int iCoorBasic = 0;
-            int iNumber = 0;
-
-            iCoor = 0;
-            iCoorBasic = (c_pActiveItems.Count * -50);
+            int iCoorBasic = (c_pActiveItems.Count * -50);
 
             for (int i = 0; i < c_pActiveItems.Count; ++i)
             {
                 iCoor = iCoorBasic + (i * 100) + 412;
                 if (iX > iCoor && iX < iCoor + 75)
                 {
-                    iNumber = ((WorldItem) c_pActiveItems[i]).Number;
-                    return iNumber;
+                    return ((WorldItem) c_pActiveItems[i]).Number;
                 }
             }
 

@@ -36,21 +36,17 @@ namespace Divided
 
         public WorldHotspot AddHotspot(int iX1, int iY1, int iX2, int iY2)
         {
-            WorldHotspot pSpot = AddHotspot(iX1, iY1, iX2, iY2, 1, false);
-            return pSpot;
+            return AddHotspot(iX1, iY1, iX2, iY2, 1, false);
         }
 
         public WorldHotspot AddHotspot(int iX1, int iY1, int iX2, int iY2, int iCursor)
         {
-            WorldHotspot pSpot = AddHotspot(iX1, iY1, iX2, iY2, iCursor, false);
-            return pSpot;
+            return AddHotspot(iX1, iY1, iX2, iY2, iCursor, false);
         }
 
         private WorldHotspot AddHotspot(int iX1, int iY1, int iX2, int iY2, int iCursor, [MarshalAs(UnmanagedType.U1)]bool bSimpleMove)
         {
-            WorldHotspot pHotspot = null;
-            
-            pHotspot = new WorldHotspot(iX1, iY1, iX2, iY2, iCursor, bSimpleMove);
+            WorldHotspot pHotspot = new WorldHotspot(iX1, iY1, iX2, iY2, iCursor, bSimpleMove);
             c_pHotspots.Add(pHotspot);
 
             return pHotspot;
@@ -68,15 +64,12 @@ namespace Divided
 
         public void AddOverwriteBaseImage(int iVarNumber, int iVarValue, sbyte* lpsBaseImage)
         {
-            WorldOverwriteBaseImage pBase = null;
-            pBase = new WorldOverwriteBaseImage(iVarNumber, iVarValue, lpsBaseImage);
-            c_pOverwriteBaseImage.Add(pBase);
+            c_pOverwriteBaseImage.Add(new WorldOverwriteBaseImage(iVarNumber, iVarValue, lpsBaseImage));
         }
 
         public WorldOverwriteBaseImage GetOverwriteBaseImage(int iNumber)
         {
-            object pObject = c_pOverwriteBaseImage[iNumber];
-            return (WorldOverwriteBaseImage) pObject;
+            return (WorldOverwriteBaseImage) c_pOverwriteBaseImage[iNumber];
         }
 
         public void AddPreActionList(WorldActionlist pActionList)
@@ -86,9 +79,7 @@ namespace Divided
 
         public WorldActionlist AddPreActionList()
         {
-            WorldActionlist pActionlist = null;
-
-            pActionlist = new WorldActionlist(false, 0);
+            WorldActionlist pActionlist = new WorldActionlist(false, 0);
             c_pPreActions.Add(pActionlist);
 
             return pActionlist;
@@ -96,21 +87,17 @@ namespace Divided
 
         public WorldActionlist GetPreActionList(int iNumber)
         {
-            object pObject = c_pPreActions[iNumber];
-            return (WorldActionlist)pObject;
+            return (WorldActionlist)c_pPreActions[iNumber];
         }
 
         public WorldHotspot GetHotspot(int iNumber)
         {
-            object pObject = c_pHotspots[iNumber];
-            return (WorldHotspot)pObject;
+            return (WorldHotspot)c_pHotspots[iNumber];
         }
 
         public WorldOverlay AddOverlay(int iX, int iY, int iW, int iH, sbyte* lpsFileName, int iOffset)
         {
-            WorldOverlay pOverlay = null;
-
-            pOverlay = new WorldOverlay(iX, iY, iW, iH, lpsFileName, iOffset);
+            WorldOverlay pOverlay = new WorldOverlay(iX, iY, iW, iH, lpsFileName, iOffset);
             c_pOverlay.Add(pOverlay);
 
             return pOverlay;
@@ -118,9 +105,7 @@ namespace Divided
 
         public WorldOverlay AddOverlay(int iX, int iY, int iW, int iH, sbyte* lpsFileName)
         {
-            WorldOverlay pOverlay = null;
-
-            pOverlay = new WorldOverlay(iX, iY, iW, iH, lpsFileName);
+            WorldOverlay pOverlay = new WorldOverlay(iX, iY, iW, iH, lpsFileName);
             c_pOverlay.Add(pOverlay);
 
             return pOverlay;
@@ -128,28 +113,22 @@ namespace Divided
 
         public WorldOverlay GetOverlay(int iNumber)
         {
-            object pO = c_pOverlay[iNumber];
-            return (WorldOverlay)pO;
+            return (WorldOverlay)c_pOverlay[iNumber];
         }
 
         public void AddOverlayArray(int iX, int iY, int iW, int iH, int iVar, sbyte* lpsImage, int iOffset)
         {
-            WorldOverlayArray pO = null;
-
-            pO = new WorldOverlayArray(iX, iY, iW, iH, iVar, lpsImage, iOffset);
-            c_pOverlayArray.Add(pO);
+            c_pOverlayArray.Add(new WorldOverlayArray(iX, iY, iW, iH, iVar, lpsImage, iOffset));
         }
 
         public WorldOverlayArray GetOverlayArray(int iNumber)
         {
-            object pO = c_pOverlayArray[iNumber];
-            return (WorldOverlayArray)pO;
+            return (WorldOverlayArray)c_pOverlayArray[iNumber];
         }
 
         public WorldAction QHS_StandardMove(int iX1, int iY1, int iX2, int iY2, int iTarget, int iCursor)
         {
-            WorldAction pAction = null;
-            pAction = AddHotspot(iX1, iY1, iX2, iY2, iCursor, true).AddActionlist(true,0).addAction(0);
+            WorldAction pAction = AddHotspot(iX1, iY1, iX2, iY2, iCursor, true).AddActionlist(true,0).addAction(0);
             pAction.addParam(0, iTarget);
 
             return pAction;
@@ -157,8 +136,7 @@ namespace Divided
 
         public WorldAction QHS_StandardMove(int iX1, int iY1, int iX2, int iY2, int iTarget)
         {
-            WorldAction pAction = null;
-            pAction = AddHotspot(iX1, iY1, iX2, iY2, 1, true).AddActionlist(true,0).addAction(0);
+            WorldAction pAction = AddHotspot(iX1, iY1, iX2, iY2, 1, true).AddActionlist(true,0).addAction(0);
             pAction.addParam(0, iTarget);
 
             return pAction;
@@ -166,19 +144,11 @@ namespace Divided
 
         public WorldActionlist AddCodeKey(int iX, int iY, int iW, int iH, int iVarNum, int iArrayNu, int iArrayX, int iArrayY, sbyte* lpsFileName, int iOffset, object pSound)
         {
-            WorldAction pAction = null;
-            WorldActionlist pActionlist = null;
-            WorldHotspot pHotspot = null;
-
-            pActionlist = null;
-            pAction = null;
-
             AddOverlayArray(iX, iY, iW, iH, iVarNum, lpsFileName, iOffset);
 
-            pHotspot = AddHotspot(iX, iY, iX + iW, iY + iH);
-            pActionlist = pHotspot.AddActionlist(true, 0);
+            WorldActionlist pActionlist = AddHotspot(iX, iY, iX + iW, iY + iH).AddActionlist(true, 0);
 
-            pAction = pActionlist.addAction(7);
+            WorldAction pAction = pActionlist.addAction(7);
             pAction.addParamObject(0, pSound);
 
             pAction = pActionlist.addAction(11);
