@@ -471,8 +471,7 @@ partial class WorldManager {
 	}
 
 	private unsafe void AddSound(long llFile) {
-		ushort* lpcFile = (ushort*)llFile;
-		AddSound(lpcFile);
+		AddSound((ushort*)llFile);
 	}
 
 	private unsafe void AddSound(ushort *lpcFile) {
@@ -616,9 +615,7 @@ partial class WorldManager {
 	}
 
 	public unsafe WorldScreen AddWorldScreen(int iNumber, int iType, sbyte *lpsBaseImage, int iOffset) {
-		WorldScreen pNew = null;
-
-		pNew  = new  WorldScreen(iNumber, iType, iOffset, lpsBaseImage);
+		WorldScreen pNew = new  WorldScreen(iNumber, iType, iOffset, lpsBaseImage);
 		c_pScreens.Add(pNew);
 
 		return pNew;
@@ -637,8 +634,7 @@ partial class WorldManager {
 	}
 
 	public unsafe void AddRepetiveSound(int iNumber, ushort *lpsFile) {
-		RepetiveSound pS = null;
-		pS = new  RepetiveSound(iNumber, lpsFile);
+		RepetiveSound pS = new  RepetiveSound(iNumber, lpsFile);
 
 		c_pRepetiveSounds.Add(pS);
 		c_pGameSoundManager.AddRepetiveSound(pS);
@@ -689,9 +685,7 @@ partial class WorldManager {
 	}
 
 	public WorldGlobalVarArray AddGlobalVarArray(int iNumber, int iStart, int iW, int iH, int iNumberMax) {
-		WorldGlobalVarArray pN = null;
-		 
-		pN = new  WorldGlobalVarArray(c_pGlobalVars, iNumber, iStart, iW, iH, iNumberMax);
+		WorldGlobalVarArray pN = new  WorldGlobalVarArray(c_pGlobalVars, iNumber, iStart, iW, iH, iNumberMax);
 		c_pGlobalVarArrays.Add(pN);
 
 		return  pN;
@@ -762,8 +756,7 @@ partial class WorldManager {
 	}
 
 	public unsafe void AddCursor(sbyte *lpsFileName, sbyte *lpsAlpha, int iW, int iH, int iXhs, int iYhs, int iOffset) {
-		Cursor pNew = null;
-		pNew = new  Cursor(Module.g_pDevice);
+		Cursor pNew = new  Cursor(Module.g_pDevice);
 		pNew.OpenImageFile(lpsFileName, lpsAlpha, iW, iH, iXhs, iYhs, iOffset);
 		c_pCursors.Add(pNew);
 	}
@@ -809,7 +802,7 @@ partial class WorldManager {
 					c_iCursor = 3;
 					Module.Rotate(c_pDisplayScreen, (Module.GetMouseX(c_pMouseManager)-700)/-c_fRotationSpeed*fTime);
 				}
-				mx	= (int)(Module.GetMouseX(c_pMouseManager)-400+Module.GetRotation(c_pDisplayScreen)/3.1415927f/2*-2048);
+				mx	= (int)(Module.GetMouseX(c_pMouseManager)-400+Module.GetRotation(c_pDisplayScreen)/MathF.PI/2*-2048);
 				while(mx<0)    mx+= 2048;
 				while(mx>2048) mx-= 2048;
 				my	= (Module.GetMouseY(c_pMouseManager)-100)*512/400;
@@ -859,8 +852,6 @@ partial class WorldManager {
 		if(bMF) {
 			// Der Mauswert liegt in der Leinwand, also nach Hotspots suchen.
 			
-			pSL = null;
-			pSA = null;
 			pALR = new  ArrayList();
 
 			for(i = 0; i < c_pScreen.HotspotCount; i++) {
@@ -895,22 +886,16 @@ partial class WorldManager {
 	public unsafe void JumpToScreen(int iNumber, int iTransSpeed) {
 		int i;
 		
-		WorldScreen pS     = null;
-		System.Exception pE  = null, pE2 = null;
-
 		c_bEndGameMode  = false;
 		DeactivateAllRepetiveSounds();
 
 		try {
-			pS  = getWorldScreen(iNumber);
+			c_pScreen	= getWorldScreen(iNumber);
 		}
 		catch(System.Exception pEx) {
-			pE2   = pEx;
 			FailSafe.Info = "Error during JumpToScreen, loading screen.";
-			throw  pE2;
+			throw  pEx;
 		}
-
-		c_pScreen		= pS;
 
 		BuildScreenImage();
 		
@@ -920,9 +905,8 @@ partial class WorldManager {
 			Module.StartTransition(c_pDisplayScreen, iTransSpeed);	// TRANSITION STARTEN
 		}
 		catch(System.Exception pEx) {
-			pE = pEx;
 			FailSafe.Info = "Error during JumpToScreen, switch.";
-			throw  pE;
+			throw  pEx;
 		}
 
 		c_iScreenPosition = iNumber;
@@ -938,11 +922,9 @@ partial class WorldManager {
 	public void JumpToScreen(int iNumber) {	JumpToScreen(iNumber, c_iTransStandard);	}
 
 	public unsafe void TransportToScreen(int iNumber) {
-		WorldScreen pS = null;
 		c_bEndGameMode = false;
 		DeactivateAllRepetiveSounds();
-		pS = getWorldScreen(iNumber);
-		c_pScreen = pS;
+		c_pScreen = getWorldScreen(iNumber);
 		
 		BuildScreenImage();
 

@@ -56,7 +56,7 @@ static unsafe class Module
 
     public static void SetRotation(DisplayScreen* pDisplay, float fRotation)
     {
-        float fFull = 2 * 3.1415927f;
+        float fFull = 2 * MathF.PI;
         pDisplay->c_fRotation = fRotation - fFull * (float)Math.Floor(fRotation / fFull);
     }
 
