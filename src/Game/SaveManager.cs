@@ -191,8 +191,7 @@ partial class SaveManager
 
   private unsafe void GetName(int iNumber, sbyte* pChar)
   {
-    System.Text.StringBuilder pBuffer = null;
-    pBuffer = new System.Text.StringBuilder("save/save");
+    System.Text.StringBuilder pBuffer = new System.Text.StringBuilder("save/save");
     pBuffer.Insert(pBuffer.Length, iNumber);
     pBuffer.Insert(pBuffer.Length, ".sav");
     System.IO.FileStream pReadFile = new System.IO.FileStream(pBuffer.ToString(), 
@@ -221,8 +220,7 @@ partial class SaveManager
   public void LoadGame(int iNumber)
   {
     System.IO.FileStream pReadFile = null;
-    System.Text.StringBuilder pBuffer = null;
-    pBuffer = new System.Text.StringBuilder("save/save");
+    System.Text.StringBuilder pBuffer = new System.Text.StringBuilder("save/save");
     pBuffer.Insert(pBuffer.Length, iNumber);
     pBuffer.Insert(pBuffer.Length, ".sav");
 	string lpcFileName = pBuffer.ToString();

@@ -38,22 +38,22 @@ class WorldBookCreator
 
       pList = pHotspot.AddActionlist(true, 0);
       pAction = pList.addAction(0);
-      pAction.addParam(0, (float)(c_iPage));
+      pAction.addParam(0, c_iPage);
       pAction.addParam(1, 0.0f);
 
       pAction = pList.addAction(7);
       if(c_iPageTotal == 1)
 	  {
-        pAction.addParamObject(0, (object)(long)c_lpcFrontSound);
+        pAction.addParamObject(0, (long)c_lpcFrontSound);
 	  }
       else
 	  {
-        pAction.addParamObject(0, (object)(long)c_lpcPageSound);
+        pAction.addParamObject(0, (long)c_lpcPageSound);
 	  }
 
 	}
 
-    c_pWorldScreen = c_pWorldManager.AddWorldScreen((int)c_iPage, 
+    c_pWorldScreen = c_pWorldManager.AddWorldScreen(c_iPage, 
 													0,
                                                     lpcImage, 
                                                     c_iOffset);
@@ -68,17 +68,17 @@ class WorldBookCreator
 	
       pList = pHotspot.AddActionlist(true, 0);
       pAction = pList.addAction(0);
-      pAction.addParam(0, (float)(c_iPage - 1));
+      pAction.addParam(0, c_iPage - 1);
       pAction.addParam(1, 0.0f);
     
       pAction = pList.addAction(7);
       if(c_iPageTotal == 1)
 	  {
-        pAction.addParamObject(0, (object)(long)c_lpcFrontSound);
+        pAction.addParamObject(0, (long)c_lpcFrontSound);
 	  }
       else
 	  {
-        pAction.addParamObject(0, (object)(long)c_lpcPageSound);
+        pAction.addParamObject(0, (long)c_lpcPageSound);
 	  }
 	}
 
