@@ -24,7 +24,7 @@ namespace Divided
             return (ushort*)Marshal.StringToHGlobalUni(sText);
         }
 
-        // The smallest world in which each job can be done once.
+        // The smallest world in which each part of the game can be played once.
         public static GameManager Build()
         {
             WorldManager pWM = null;
