@@ -779,7 +779,7 @@ partial class WorldManager {
 		pALR	= null;							// Die bei der Auswertung, ob ein Klick stattgefunden hat, zu excutierenden Actionlists
 
 		int my;
-		int dx, iHereItemClicked;
+		int iItemClicked, iHereItemClicked;
 
 		float fTime = (float)(Module.timeGetTime() - c_dLastTime);
 		
@@ -825,9 +825,9 @@ partial class WorldManager {
 					c_pInventory.Click(800, c_iCursorItem);
 					c_iCursorItem = 0;
 				} else {
-					dx = c_pInventory.RClick(Module.GetMouseX(c_pMouseManager));
-					if(dx != 0) {
-						JumpToInventoryScreen(dx);
+					iItemClicked = c_pInventory.RClick(Module.GetMouseX(c_pMouseManager));
+					if(iItemClicked != 0) {
+						JumpToInventoryScreen(iItemClicked);
 					}
 				}
 			}
