@@ -892,9 +892,9 @@ partial class WorldManager {
 		try {
 			c_pScreen	= getWorldScreen(iNumber);
 		}
-		catch(System.Exception pEx) {
+		catch(System.Exception) {
 			FailSafe.Info = "Error during JumpToScreen, loading screen.";
-			throw  pEx;
+			throw;
 		}
 
 		BuildScreenImage();
@@ -904,9 +904,9 @@ partial class WorldManager {
 		try {
 			Module.StartTransition(c_pDisplayScreen, iTransSpeed);	// TRANSITION STARTEN
 		}
-		catch(System.Exception pEx) {
+		catch(System.Exception) {
 			FailSafe.Info = "Error during JumpToScreen, switch.";
-			throw  pEx;
+			throw;
 		}
 
 		c_iScreenPosition = iNumber;
