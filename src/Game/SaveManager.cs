@@ -49,7 +49,7 @@ class SaveFile
 	}
   }
 
-  public unsafe void get_Name(sbyte* pChar)
+  public unsafe void GetName(sbyte* pChar)
   {
     for(int i = 0; i < 48; i++)
 	{
@@ -109,7 +109,7 @@ partial class SaveManager
                                                                System.IO.FileMode.Create,
                                                                System.IO.FileAccess.Write,
                                                                System.IO.FileShare.None);
-    c_pSaveFileNames[iNumber].get_Name(pTitle);
+    c_pSaveFileNames[iNumber].GetName(pTitle);
     for(int i = 0; i < 47 && pTitle[i] != 0; i++)
       pWriteFile.WriteByte((Byte)pTitle[i]);
     pWriteFile.WriteByte(0);
@@ -147,7 +147,7 @@ partial class SaveManager
 
     for(int i = 0; i < 6; i++)
     {
-      c_pSaveFileNames[i].get_Name(pTitle);
+      c_pSaveFileNames[i].GetName(pTitle);
       Module.DrawText(c_pFont, 210, 160 + i * 50, pTitle);
     }
 
